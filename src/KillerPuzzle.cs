@@ -1,0 +1,89 @@
+public class KillerPuzzle {
+
+	public System.Collections.Generic.List<Cage> cages;
+	private Cage[,] cageIndex = new Cage[9, 9];
+
+	public KillerPuzzle() {
+	}
+
+	public void UpdateCageIndices() {
+		// for each cell fill in the pointer to the corresponding cage
+		for (int x = 0; x < 9; x++) {
+			for (int y = 0; y < 9; y++) {
+				cageIndex[x,y] = null;
+				for (int i = 0; i < cages.Count; i++) {
+					for (int j = 0; j < cages[i].cells.Count; j++) {
+						if (cages[i].cells[j].x == x)
+							if (cages[i].cells[j].y == y) {
+								cageIndex[x,y] = cages[i];
+								break;
+							}
+					}
+					if (cageIndex[x,y] != null)
+						break;
+				}
+			}
+		}
+	}
+
+	public int GetCageId(int x, int y) {
+	// retrieve the cage id by coordinates
+		if (cageIndex[x, y] != null)
+			return cageIndex[x, y].id;
+		else
+			return -1;
+	}
+
+	public int GetSum(int x, int y) {
+	// retrieve any cage's sum from its first cell
+		for (int i = 0; i < cages.Count; i++) {
+			if (cages[i].cells[0].x == x)
+				if (cages[i].cells[0].y == y) {
+					return cages[i].sum;
+				}
+		}
+		return 0;
+	}
+
+	public void CalculateCombinations() {
+		for (int i = 0; i < cages.Count; i++) {
+			// clear
+			cages[i].combinations = new System.Collections.Generic.List<int[]>();
+			
+			// the combinations of same length arrays that sum to cage sum
+			int len = cages[i].cells.Count;
+			int[] few = new int[len];
+			for (int j = 0; j < few.Length; j++) {
+				// initialize ascending
+				few[j] = j + 1;
+			}
+			// step the last value back so the first increment yields the start
+			few[few.Length - 1] -= 1;
+			
+			for (int t = few.Length - 1; t >= 0; t--) {
+				few[t]++;
+				if (few[t] > 9 - (few.Length - 1 - t))
+					continue; // continue the bottom up loop
+				
+				for (; t < few.Length - 1; ) {
+					t += 1;
+					few[t] = few[t - 1] + 1;
+				}
+				t += 1;
+				
+				// check sum
+				int sum = 0;
+				for (int s = 0; s < few.Length; s++) {
+					sum += few[s];
+				}
+				if (sum == cages[i].sum) { 
+					cages[i].combinations.Add(few); // first this array itself is referenced into the list; 
+					int[] copy = (int[])few.Clone();
+					few = (int[])copy.Clone(); // continue on a fresh array so the stored one stays unchanged
+					copy = null;
+				}
+			}
+		}
+	}
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WordokuGameData {
+	public char[] letters;
+	public int[] numbers;
+}
