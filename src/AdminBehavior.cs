@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Prime31;
 using System;
-using p31.DotNetWrapper.Utilities;
 using Norvitia;
 
 public class AdminBehavior : NorvitiaMonoBehaviour
@@ -124,7 +123,7 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 					}
 				} else {
 					PuzzleSetup.SudokuType t = (PuzzleSetup.SudokuType)Globals.savegame.resumeGameMode;	
-					if (t == PuzzleSetup.SudokuType.Sudoku && kTools.IsValidString (Globals.savegame.currentClassicGame, 10)) {
+					if (t == PuzzleSetup.SudokuType.Sudoku9x9 && kTools.IsValidString (Globals.savegame.currentClassicGame, 10)) {
 						validGame = true;
 					}
 					if (t == PuzzleSetup.SudokuType.Sudoku6x6 && kTools.IsValidString (Globals.savegame.current6x6Game, 10)) {
@@ -270,7 +269,7 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 		this.UnityAnalyticsLogEventWithParameters("Event",parameters);		
 	}
 	
-	public void AnalyticsLogEventWithParameters (string action, string label, int val)
+	public void AnalyticsLogEventWithParameters (string action, string label, int val = 0)
 	{		
 		if (googleAnalytics != null)
 			googleAnalytics.LogEvent (action.Replace("/","->").Replace("\\","->"), label, val.ToString(),0);

@@ -1,10 +1,16 @@
 using Norvitia;
-using Norvitia.Helpers;
 using UnityEngine;
 using System.Collections.Generic;
-using tk2dRuntime.TileMap;
 
 public class LanguageManager {
+
+	public enum LanguageCode
+	{
+		de = 6,
+		fr = 7,
+		es = 9,
+		pt = 10
+	}
 
 	LanguageData[] languages = new LanguageData[] {
 		new LanguageData(1, "English", "english"),

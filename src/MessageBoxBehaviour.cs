@@ -64,7 +64,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 	/// </summary>
 	private bool stayOpen = false;
 	
-	public void Show(MSGBOX_TYPE theType, string message, string buttonOKConfirm, string buttonCancel, System.Action<MSGBOX_RESULT> doOnComplete, System.Action onClickedOutsideButtons = null, bool dontCloseOnClick = false)
+	public void Show(MSGBOX_TYPE theType, string message = "", string buttonOKConfirm = "", string buttonCancel = "", System.Action<MSGBOX_RESULT> doOnComplete = null, System.Action onClickedOutsideButtons = null, bool dontCloseOnClick = false)
 	{
 		MsgBoxType = theType;
 		OnComplete = doOnComplete;

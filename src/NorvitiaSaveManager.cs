@@ -146,7 +146,7 @@ public class NorvitiaSaveManager
 			}
 		}
 		
-		public void AddSavegameItem(SavegameItem newItem, bool checkCloud)
+		public void AddSavegameItem(SavegameItem newItem, bool checkCloud = false)
 		{
 			if(newItem == null)
 				return;
@@ -165,7 +165,7 @@ public class NorvitiaSaveManager
 				ListSaveItems.Add(newItem);
 		}
 		
-		public SavegameItem GetSavegameItem(string key, bool checkCloud)
+		public SavegameItem GetSavegameItem(string key, bool checkCloud = false)
 		{
 			List<SavegameItem> theList = checkCloud ? ListCloudSaveItems : ListSaveItems;
 			
@@ -182,7 +182,7 @@ public class NorvitiaSaveManager
 			return null;
 		}
 	
-		public void DeleteSavegameItem(string key, bool checkCloud)
+		public void DeleteSavegameItem(string key, bool checkCloud = false)
 		{
 			List<SavegameItem> theList = checkCloud ? ListCloudSaveItems : ListSaveItems;
 			

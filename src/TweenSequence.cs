@@ -80,7 +80,7 @@ public class TweenSequence {
 		}
 	}
 	
-	public void TweenComplete(AbstractGoTween at) {
+	public void TweenComplete(AbstractGoTween at = null) {
 		GoTween tempTween = at as GoTween;
 		
 		if (tempTween != null && tempTween.state != GoTweenState.Destroyed)

@@ -85,7 +85,7 @@ public static class Globals
 		string platformID = "com.norvitia.";
 		switch(NorvitiaPlatform.platformType)
 		{
-				case NorvitiaPlatform.PlatformType.PC:
+				case NorvitiaPlatform.PlatformType.Desktop:
 				default:													platformID += "pc.sudokuepic2";						break;
 				case NorvitiaPlatform.PlatformType.iOS:					platformID = Norvitia.Globals.IOSID;						break; 
 				case NorvitiaPlatform.PlatformType.GooglePlay:

@@ -4,7 +4,6 @@ namespace Norvitia
 
 	using System;
 	using UnityEngine;
-	using tk2dRuntime.TileMap;
 
 	#endregion
 
@@ -31,6 +30,7 @@ namespace Norvitia
 			Web,
 			CasualPortal,
 			Facebook,
+			IsNorvitiaNoAds,
 			None = 100
 		}
 

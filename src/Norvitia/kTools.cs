@@ -32,7 +32,7 @@ namespace Norvitia
 			return new Color(r / 255.0f, g / 255.0f, b / 255.0f, a / 255.0f);
         }
 		
-		public static bool IsValidString(string theString, int minimumLength = 0)
+		public static bool IsValidString(this string theString, int minimumLength = 0)
 		{
 			if(string.IsNullOrEmpty(theString) || theString.Trim().Length == 0)
 			{
@@ -66,7 +66,7 @@ namespace Norvitia
 			return double.TryParse(number, out parsed);
 		}
 		
-		public static int TryParseInt(string str, int defaultValue)
+		public static int TryParseInt(string str, int defaultValue = 0)
 		{
 			try
 			{
@@ -78,7 +78,7 @@ namespace Norvitia
 			}
 		}
 
-		public static float TryParseFloat(string str, float defaultValue)
+		public static float TryParseFloat(this string str, float defaultValue)
 		{
 			try
 			{
@@ -92,7 +92,7 @@ namespace Norvitia
 
 		static bool allowAssert = true;
 		
-		public static string ConvertSecondsToClock(int theSeconds)
+		public static string ConvertSecondsToClock(this int theSeconds)
         {
 			string result = string.Empty;
 
