@@ -1,0 +1,44 @@
+// Runs the built host as its own process, as the README's start does, with a fresh data folder
+// unless one is given, feeds it commands and returns what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+public static class Play
+{
+	public static string NewDataFolder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	public static string Run(string commands, string data = null, string server = null)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false
+		};
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		start.ArgumentList.Add("--data");
+		start.ArgumentList.Add(data ?? NewDataFolder());
+		if (server != null)
+		{
+			start.ArgumentList.Add("--server");
+			start.ArgumentList.Add(server);
+		}
+		using (Process process = Process.Start(start))
+		{
+			process.ErrorDataReceived += (s, e) => { };
+			process.BeginErrorReadLine();
+			process.StandardInput.Write(commands.Replace("\r", "") + "\n");
+			process.StandardInput.Close();
+			string output = process.StandardOutput.ReadToEnd();
+			if (!process.WaitForExit(120000)) process.Kill();
+			return output;
+		}
+	}
+}
