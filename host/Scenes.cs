@@ -451,6 +451,7 @@ namespace Host
 			Button(menu.transIngamePopupMenu, "Goals", 0, -60, menu, "ButtonGoals");
 			Button(menu.transIngamePopupMenu, "Help", 0, -130, menu, "ButtonHelpFromMenu", "BTN HELP");
 			Button(menu.transIngamePopupMenu, "Main Menu", 0, -200, menu, "ButtonBackToMenu");
+			menu.goButtonShowWordoku = Button(menu.transIngamePopupMenu, "Show Word", 0, -270, menu, "ButtonShowWordokuWord");
 
 			menu.transIngameGameplayMenu = Node("Tools Menu", screen, 0, 0, false).transform;
 			menu.textMenuGameplay = Text(menu.transIngameGameplayMenu, "Tip", 0, 250);
@@ -460,7 +461,6 @@ namespace Host
 			menu.toggleAutoNotes.descriptionTextMesh = menu.textToggleAutoNotes;
 			Button(menu.transIngameGameplayMenu, "Fill Notes", 0, 10, menu, "ButtonFillNotesOnce");
 			Button(menu.transIngameGameplayMenu, "Clear Notes", 0, -60, menu, "ButtonClearAllNotes");
-			menu.goButtonShowWordoku = Button(menu.transIngameGameplayMenu, "Show Word", 0, -130, menu, "ButtonShowWordokuWord");
 			Button(menu.transIngameGameplayMenu, "Help", 0, -200, menu, "ButtonHelp", "BTN HELP");
 			Button(menu.transIngameGameplayMenu, "Close", 0, -270, menu, "ButtonCloseIngameGameplayMenu");
 

@@ -103,8 +103,22 @@ namespace Host
 			}
 			if (notes.Count > 0) output.WriteLine("notes: " + string.Join(", ", notes));
 
-			if (setup.sudokuType == PuzzleSetup.SudokuType.Killer)
+			if (setup.sudokuType == PuzzleSetup.SudokuType.Killer && game.currentKiller != null)
 			{
+				// Each cage's colour as a letter: touching cages never share a colour.
+				List<Color> colours = new List<Color>();
+				output.WriteLine("cages:");
+				for (int y = 0; y < 9; y++)
+				{
+					string row = string.Empty;
+					for (int x = 0; x < 9; x++)
+					{
+						Color c = game.currentKiller.cages[game.currentKiller.GetCageId(x, y)].color;
+						if (!colours.Contains(c)) colours.Add(c);
+						row += (char)('a' + colours.IndexOf(c)) + (x % 3 == 2 && x < 8 ? " | " : " ");
+					}
+					output.WriteLine("  " + row.TrimEnd());
+				}
 				IEnumerable<KillerSumBehavior> sums = Engine.FindAll<KillerSumBehavior>().Where(s => s.textSum.text.Length > 0)
 					.OrderBy(s => s.celly).ThenBy(s => s.cellx);
 				output.WriteLine("sums: " + string.Join(", ", sums.Select(s => "r" + (s.celly + 1) + "c" + (s.cellx + 1) + " " + s.textSum.text + (s.textSum.color == Color.red ? " (red)" : ""))));

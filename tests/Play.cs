@@ -2,7 +2,9 @@
 // unless one is given, feeds it commands and returns what it printed.
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 public static class Play
 {
@@ -40,5 +42,28 @@ public static class Play
 			if (!process.WaitForExit(120000)) process.Kill();
 			return output;
 		}
+	}
+
+	/// <summary>What each command printed, in order: [0] is the first command's.</summary>
+	public static string[] Steps(string output)
+	{
+		return ("\n" + output).Split("\n> ").Skip(1).ToArray();
+	}
+
+	/// <summary>The board rows in a show's output, each cell's number or letter ('.' when empty),
+	/// with the marks and the box lines left out.</summary>
+	public static string[] Board(string show)
+	{
+		List<string> rows = new List<string>();
+		bool inBoard = false;
+		foreach (string line in show.Split('\n'))
+		{
+			if (line == "board:") { inBoard = true; continue; }
+			if (!inBoard) continue;
+			if (!line.StartsWith("  ")) break;
+			if (line.Trim().StartsWith("-")) continue;
+			rows.Add(new string(line.Where(c => char.IsLetterOrDigit(c) || c == '.').ToArray()));
+		}
+		return rows.ToArray();
 	}
 }

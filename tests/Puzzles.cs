@@ -1,0 +1,92 @@
+// Reads a level from the game's puzzle files, as the game's loaders read them, so that a test can
+// play it: the taps that reach a cell, and the commands that fill the empty cells.
+using System;
+using System.IO;
+using System.Text;
+
+public sealed class Puzzle
+{
+	public int Size;
+	public int[,] Solution, Givens; // [column, row]
+	public string Word = string.Empty;
+
+	static string File(string name)
+	{
+		return System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Puzzles", name + ".txt"));
+	}
+
+	// Classic and 6x6: "N solution" and "N givens" lines, column by column.
+	public static Puzzle Classic(string name, int record, int size = 9)
+	{
+		string text = File(name);
+		string label = record + " ";
+		int start = text.IndexOf(label) + label.Length;
+		string solution = text.Substring(start, size * size);
+		string givens = text.Substring(start + size * size + label.Length + 2, size * size);
+		return new Puzzle { Size = size, Solution = Grid(solution, size, true), Givens = Grid(givens, size, true) };
+	}
+
+	// Wordoku: "word,solution,givens;" records, column by column.
+	public static Puzzle Wordoku(string name, int record)
+	{
+		string[] fields = File(name).Split(';', StringSplitOptions.RemoveEmptyEntries)[record].Split(',', StringSplitOptions.RemoveEmptyEntries);
+		return new Puzzle { Size = 9, Word = fields[0].Trim(), Solution = Grid(fields[1], 9, true), Givens = Grid(fields[2], 9, true) };
+	}
+
+	// Killer: "id,solution,cages,sums;" records, row by row, with no givens.
+	public static Puzzle Killer(string name, int record)
+	{
+		string[] fields = File(name).Split(';', StringSplitOptions.RemoveEmptyEntries)[record].Split(',', StringSplitOptions.RemoveEmptyEntries);
+		return new Puzzle { Size = 9, Solution = Grid(fields[1], 9, false), Givens = new int[9, 9] };
+	}
+
+	static int[,] Grid(string digits, int size, bool columnByColumn)
+	{
+		int[,] grid = new int[size, size];
+		for (int i = 0; i < size * size; i++)
+		{
+			if (columnByColumn) grid[i / size, i % size] = digits[i] - '0';
+			else grid[i % size, i / size] = digits[i] - '0';
+		}
+		return grid;
+	}
+
+	/// <summary>The tap on the cell in column x and row y (0-based).</summary>
+	public string Tap(int x, int y)
+	{
+		float cell = 640f / Size;
+		return "tap " + (int)((x + 0.5f) * cell) + " " + (int)(960 - (y + 0.5f) * cell);
+	}
+
+	/// <summary>The first empty cell, its answer, and the cell's tap.</summary>
+	public (int x, int y) FirstEmpty(int skip = 0)
+	{
+		for (int y = 0; y < Size; y++)
+			for (int x = 0; x < Size; x++)
+				if (Givens[x, y] == 0 && skip-- == 0) return (x, y);
+		throw new InvalidOperationException("no empty cell");
+	}
+
+	/// <summary>The rows of the board as show prints them, without marks: given digits or '.'.</summary>
+	public string GivenRow(int y)
+	{
+		StringBuilder row = new StringBuilder();
+		for (int x = 0; x < Size; x++) row.Append(Givens[x, y] == 0 ? "." : Givens[x, y].ToString());
+		return row.ToString();
+	}
+
+	/// <summary>Number first: each number, then every empty cell that takes it, leaving out
+	/// the cells that leave returns true for.</summary>
+	public string FillCommands(Func<int, int, bool> leave = null)
+	{
+		StringBuilder commands = new StringBuilder();
+		for (int n = 1; n <= Size; n++)
+		{
+			commands.Append("press MenuGameplay Button" + n + "\n");
+			for (int y = 0; y < Size; y++)
+				for (int x = 0; x < Size; x++)
+					if (Givens[x, y] == 0 && Solution[x, y] == n && (leave == null || !leave(x, y))) commands.Append(Tap(x, y) + "\n");
+		}
+		return commands.ToString();
+	}
+}
