@@ -658,6 +658,22 @@ public class MenuGameplay: MenuBaseBehavior
 	{
 		if(NorvitiaChartboostEvents.ShowingInterstitial)
 			return;
+		
+		if(NORVITIA.gameBehavior.puzzleSetup.sudokuType != PuzzleSetup.SudokuType.Wordoku)
+			return;
+		
+		if(!NORVITIA.gameBehavior.secondStarDisabled)
+		{
+			NORVITIA.messageBoxBehavior.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, 
+										NORVITIA.textManager.GetText("ASK GET HINT"), 
+	        	                 		NORVITIA.textManager.GetText("YES"), 
+	        	                 		NORVITIA.textManager.GetText("NO"),
+			                     		this.OnGetWordokuAnswer);
+		}
+		else // second star is destroyed!!
+		{
+			OnGetWordokuAnswer(MessageBoxBehaviour.MSGBOX_RESULT.CONFIRM);
+		}
 	}
 	
 	void OnGetWordokuAnswer(MessageBoxBehaviour.MSGBOX_RESULT result)
