@@ -56,6 +56,9 @@ namespace Host
 			List<string> buttons = Program.Buttons().Where(b => OnScreen(b.transform) && !Under(b.transform, printed) && b.SendMessageOnClickMethodName.Length > 0)
 				.Select(b => b.SendMessageOnClickMethodName).Distinct().ToList();
 			if (buttons.Count > 0) output.WriteLine("buttons: " + string.Join(" ", buttons));
+			List<string> tiles = Program.Buttons().Where(b => OnScreen(b.transform) && !Under(b.transform, printed) && b.SendMessageOnClickMethodName.Length == 0 && b.transform != menus?.transBackButton)
+				.Select(b => b.name).ToList();
+			if (tiles.Count > 0) output.WriteLine("tiles: " + string.Join(" ", tiles));
 		}
 
 		// Each cell as its number or letter ('.' when empty) and a mark: '*' for a cell tinted as
