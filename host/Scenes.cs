@@ -105,7 +105,9 @@ namespace Host
 			GameObject menusObject = Node("Menus", null);
 			MenuAdminBehavior menus = menusObject.AddComponent<MenuAdminBehavior>();
 
+			// The camera looks along +z from in front of the screens.
 			GameObject cameraObject = Node("Camera", null);
+			cameraObject.transform.localPosition = new Vector3(0, 0, -100);
 			Camera camera = cameraObject.AddComponent<Camera>();
 			tk2dCamera tkCamera = cameraObject.AddComponent<tk2dCamera>();
 			admin.tkCamera = tkCamera;

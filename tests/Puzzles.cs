@@ -9,6 +9,7 @@ public sealed class Puzzle
 	public int Size;
 	public int[,] Solution, Givens; // [column, row]
 	public string Word = string.Empty;
+	public int[,] Cages, Sums; // killer: cage codes, and each cage's sum at its first cell
 
 	static string File(string name)
 	{
@@ -37,7 +38,9 @@ public sealed class Puzzle
 	public static Puzzle Killer(string name, int record)
 	{
 		string[] fields = File(name).Split(';', StringSplitOptions.RemoveEmptyEntries)[record].Split(',', StringSplitOptions.RemoveEmptyEntries);
-		return new Puzzle { Size = 9, Solution = Grid(fields[1], 9, false), Givens = new int[9, 9] };
+		int[,] sums = new int[9, 9];
+		for (int i = 0; i < 81; i++) sums[i % 9, i / 9] = int.Parse(fields[3].Substring(2 * i, 2));
+		return new Puzzle { Size = 9, Solution = Grid(fields[1], 9, false), Givens = new int[9, 9], Cages = Grid(fields[2], 9, false), Sums = sums };
 	}
 
 	static int[,] Grid(string digits, int size, bool columnByColumn)
@@ -49,6 +52,22 @@ public sealed class Puzzle
 			else grid[i % size, i / size] = digits[i] - '0';
 		}
 		return grid;
+	}
+
+	/// <summary>Killer: the cells of the cage holding (x, y), with its first cell first.</summary>
+	public System.Collections.Generic.List<(int x, int y)> Cage(int x, int y)
+	{
+		var cells = new System.Collections.Generic.List<(int x, int y)> { (x, y) };
+		for (int i = 0; i < cells.Count; i++)
+		{
+			foreach ((int dx, int dy) in new[] { (0, -1), (1, 0), (0, 1), (-1, 0) })
+			{
+				(int nx, int ny) = (cells[i].x + dx, cells[i].y + dy);
+				if (nx >= 0 && ny >= 0 && nx < 9 && ny < 9 && Cages[nx, ny] == Cages[x, y] && !cells.Contains((nx, ny))) cells.Add((nx, ny));
+			}
+		}
+		cells.Sort((a, b) => a.y != b.y ? a.y - b.y : a.x - b.x);
+		return cells;
 	}
 
 	/// <summary>The tap on the cell in column x and row y (0-based).</summary>

@@ -309,8 +309,9 @@ namespace UnityEngine
 				Vector3 centre = box.transform.position + Vector3.Scale(s, box.center);
 				Vector3 half = Vector3.Scale(s, box.size) * 0.5f;
 				if (Math.Abs(origin.x - centre.x) > Math.Abs(half.x) || Math.Abs(origin.y - centre.y) > Math.Abs(half.y)) continue;
-				float along = (centre.z - Math.Abs(half.z) - origin.z) * Math.Sign(direction.z == 0 ? 1 : direction.z);
-				if (along < -Math.Abs(half.z) * 2 || along > distance || along >= best) continue;
+				// Distance along the ray to the box's near face; a box behind the origin is missed.
+				float along = direction.z >= 0 ? centre.z - Math.Abs(half.z) - origin.z : origin.z - centre.z - Math.Abs(half.z);
+				if (along < -2 * Math.Abs(half.z) || along > distance || along >= best) continue;
 				best = along;
 				hitInfo = new RaycastHit { collider = box, point = new Vector3(origin.x, origin.y, centre.z) };
 			}
