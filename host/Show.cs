@@ -54,7 +54,7 @@ namespace Host
 				.Select(t => t.name + (t.IsOn ? " on" : " off")).ToList();
 			if (toggles.Count > 0) output.WriteLine("toggles: " + string.Join(", ", toggles));
 			List<string> buttons = Program.Buttons().Where(b => OnScreen(b.transform) && !Under(b.transform, printed) && b.SendMessageOnClickMethodName.Length > 0)
-				.Select(b => b.SendMessageOnClickMethodName).Distinct().ToList();
+				.Select(b => b.SendMessageOnClickMethodName + Tint(b)).Distinct().ToList();
 			if (buttons.Count > 0) output.WriteLine("buttons: " + string.Join(" ", buttons));
 			List<string> tiles = Program.Buttons().Where(b => OnScreen(b.transform) && !Under(b.transform, printed) && b.SendMessageOnClickMethodName.Length == 0 && b.transform != menus?.transBackButton)
 				.Select(b => b.name).ToList();
@@ -149,6 +149,17 @@ namespace Host
 		{
 			tk2dTextMesh label = button.GetComponentsInChildren<tk2dTextMesh>().FirstOrDefault();
 			return label == null || label.text.Length == 0 ? string.Empty : " (" + Flat(label.text) + ")";
+		}
+
+		// A button's sprite tinted red, green or grey (selected, complete, unavailable).
+		static string Tint(tk2dUIItem button)
+		{
+			tk2dBaseSprite sprite = button.GetComponent<tk2dBaseSprite>();
+			if (sprite == null) return string.Empty;
+			if (sprite.color == Color.red) return "(red)";
+			if (sprite.color == Color.green) return "(green)";
+			if (sprite.color == Color.gray) return "(grey)";
+			return string.Empty;
 		}
 
 		static string Flat(string text) { return text.Replace("\r\n", "\n").Replace("\n", " / "); }
