@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 public static class Play
 {
@@ -15,7 +16,9 @@ public static class Play
 		return folder;
 	}
 
-	public static string Run(string commands, string data = null, string server = null)
+	/// <summary>Runs the commands; with killed set, the process is then killed instead of reaching
+	/// the end of its input, as a device ends an app that it sent to the background.</summary>
+	public static string Run(string commands, string data = null, string server = null, bool killed = false)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet")
 		{
@@ -37,8 +40,22 @@ public static class Play
 			process.ErrorDataReceived += (s, e) => { };
 			process.BeginErrorReadLine();
 			process.StandardInput.Write(commands.Replace("\r", "") + "\n");
-			process.StandardInput.Close();
-			string output = process.StandardOutput.ReadToEnd();
+			string output;
+			if (killed)
+			{
+				process.StandardInput.Write("wait 0\n");
+				process.StandardInput.Flush();
+				StringBuilder read = new StringBuilder();
+				for (string line = process.StandardOutput.ReadLine(); line != null && line != "> wait 0"; line = process.StandardOutput.ReadLine())
+					read.Append(line + "\n");
+				process.Kill();
+				output = read.ToString();
+			}
+			else
+			{
+				process.StandardInput.Close();
+				output = process.StandardOutput.ReadToEnd();
+			}
 			if (!process.WaitForExit(120000)) process.Kill();
 			return output;
 		}

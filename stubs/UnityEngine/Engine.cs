@@ -328,7 +328,12 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, method, args);
 		}
 
-		public static void Pause(bool paused) { SendToAll("OnApplicationPause", new object[] { paused }); }
+		/// <summary>The device leaves (true) or returns to the game. Leaving writes the preferences, as on a phone.</summary>
+		public static void Pause(bool paused)
+		{
+			SendToAll("OnApplicationPause", new object[] { paused });
+			if (paused) PlayerPrefs.Save();
+		}
 
 		/// <summary>Ends the run as the engine does on a device: OnApplicationQuit, then the preferences are written.</summary>
 		public static void Quit()
