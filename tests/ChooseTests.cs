@@ -20,11 +20,10 @@ public class ChooseTests
 	{
 		string[] steps = Play.Steps(Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode ButtonDiffEasier\n"
 			+ "press MenuSelectMode ButtonComboGameMode\npress MenuSelectMode ButtonWordoku\nshow\n"
-			+ "press MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode ButtonDiffHarder\nshow"));
+			+ "press MenuSelectMode ButtonComboDifficulty\nshow\npress MenuSelectMode ButtonDiffHarder\nkey Escape\nshow"));
 		Assert.Contains("Wordoku\nVery easy\n", steps[5]);
-		Assert.Contains("no such button on the screen", steps[7]);
-		Assert.DoesNotContain("ButtonDiffHarder", steps[8]);
-		Assert.Contains("Wordoku\nVery easy\n", steps[8]);
+		Assert.DoesNotContain("ButtonDiffHarder", steps[7]);
+		Assert.Contains("Wordoku\nVery easy\n", steps[10]);
 	}
 
 	[Fact]
