@@ -190,9 +190,10 @@ namespace Host
 			box.GoButtonOK = Button(box.transContents, "OK", 0, -100, box, "ButtonConfirm");
 			box.LabelButtonOK = Text(box.GoButtonOK.transform, "Label", 0, 0);
 			box.GoRate = Node("Rate", box.transContents, 0, 0, false);
-			Button(box.GoRate.transform, "Rate Yes", -200, -100, box, "ButtonRateYes");
-			Button(box.GoRate.transform, "Rate Maybe", 0, -100, box, "ButtonRateMaybe");
-			Button(box.GoRate.transform, "Rate No", 200, -100, box, "ButtonRateNo");
+			box.LabelMessageRate = Text(box.GoRate.transform, "Rate Text", 0, 60, "RATE TEXT");
+			Button(box.GoRate.transform, "Rate Yes", -200, -100, box, "ButtonRateYes", "BTN RATE");
+			Button(box.GoRate.transform, "Rate Maybe", 0, -100, box, "ButtonRateMaybe", "BTN LATER");
+			Button(box.GoRate.transform, "Rate No", 200, -100, box, "ButtonRateNo", "BTN NO THANKS");
 			return box;
 		}
 
@@ -209,7 +210,7 @@ namespace Host
 		static void BuildSelectMode(Transform screen, tk2dSpriteCollectionData ui)
 		{
 			MenuSelectMode menu = screen.gameObject.AddComponent<MenuSelectMode>();
-			Button(screen, "Back", -270, 380, menu, "ButtonBack");
+			Button(screen, "Back", -270, 380, menu, "ButtonBack", "BTN BACK");
 			menu.textMode = Text(Button(screen, "Mode", 0, 250, menu, "ButtonComboGameMode").transform, "Label", 0, 0);
 			menu.textDifficulty = Text(Button(screen, "Difficulty", 0, 150, menu, "ButtonComboDifficulty").transform, "Label", 0, 0);
 			Button(screen, "Start Game", 0, 0, menu, "ButtonStartGame", "BTN START GAME");
@@ -270,7 +271,7 @@ namespace Host
 		static void BuildSelectLevel(Transform screen)
 		{
 			MenuSelectLevel menu = screen.gameObject.AddComponent<MenuSelectLevel>();
-			Button(screen, "Back", -270, 440, menu, "ButtonBack");
+			Button(screen, "Back", -270, 440, menu, "ButtonBack", "BTN BACK");
 			menu.scMain = Collection(screen, "Level Sprites", "Star Small", "Star Small Off");
 			menu.scrollHelper = ScrollArea(screen, menu, 380, out menu.scrollAreaLevels);
 
@@ -303,7 +304,7 @@ namespace Host
 		static void BuildSettings(Transform screen, tk2dSpriteCollectionData flags)
 		{
 			MenuSettings menu = screen.gameObject.AddComponent<MenuSettings>();
-			Button(screen, "Back", -270, 440, menu, "ButtonBack");
+			Button(screen, "Back", -270, 440, menu, "ButtonBack", "BTN BACK");
 			Button(screen, "Previous Language", -270, 380, menu, "ButtonPrevLanguage");
 			menu.spriteFlag = Sprite<tk2dSprite>(screen, "Flag", -150, 380, true, flags, "flag-english");
 			menu.textLanguage = Text(screen, "Language", 0, 380);
@@ -327,13 +328,13 @@ namespace Host
 		static void BuildHelp(Transform helpSelectMode, Transform helpGameplay, Transform connect, Transform credits)
 		{
 			MenuHelpSelectMode help = helpSelectMode.gameObject.AddComponent<MenuHelpSelectMode>();
-			Button(helpSelectMode, "Back", -270, 440, help, "ButtonBack");
+			Button(helpSelectMode, "Back", -270, 440, help, "ButtonBack", "BTN BACK");
 			Button(helpSelectMode, "How To Play", 0, 100, help, "ButtonHowToPlay", "BTN HOW TO PLAY");
 			Button(helpSelectMode, "Credits", 0, 0, help, "ButtonCredits", "BTN CREDITS");
 			Button(helpSelectMode, "Connect", 0, -100, help, "ButtonConnect", "BTN CONNECT");
 
 			MenuHelpGameplay howTo = helpGameplay.gameObject.AddComponent<MenuHelpGameplay>();
-			Button(helpGameplay, "Back", -270, 440, howTo, "ButtonBack");
+			Button(helpGameplay, "Back", -270, 440, howTo, "ButtonBack", "BTN BACK");
 			howTo.goSections = new GameObject[]
 			{
 				Text(helpGameplay, "General", 0, 200, "HELP GENERAL").gameObject,
@@ -342,18 +343,18 @@ namespace Host
 			};
 
 			MenuConnect connectMenu = connect.gameObject.AddComponent<MenuConnect>();
-			Button(connect, "Back", -270, 440, connectMenu, "ButtonBack");
+			Button(connect, "Back", -270, 440, connectMenu, "ButtonBack", "BTN BACK");
 			Text(connect, "Connect Text", 0, 100, "CONNECT TEXT");
 
 			MenuCredits creditsMenu = credits.gameObject.AddComponent<MenuCredits>();
-			Button(credits, "Back", -270, 440, creditsMenu, "ButtonBack");
+			Button(credits, "Back", -270, 440, creditsMenu, "ButtonBack", "BTN BACK");
 			creditsMenu.textCredits = Text(credits, "Credits Text", 0, 100);
 		}
 
 		static void BuildGoals(Transform screen, tk2dSpriteCollectionData ui)
 		{
 			MenuGoals menu = screen.gameObject.AddComponent<MenuGoals>();
-			Button(screen, "Back", -270, 440, menu, "ButtonBack");
+			Button(screen, "Back", -270, 440, menu, "ButtonBack", "BTN BACK");
 			menu.transGoalList = Node("Goal List", screen, 0, 400).transform;
 			menu.itemHeight = 22f;
 			GameObject item = Asset("Goal Item");
@@ -368,7 +369,7 @@ namespace Host
 		static void BuildUpgrade(Transform screen)
 		{
 			MenuUpgrade menu = screen.gameObject.AddComponent<MenuUpgrade>();
-			Button(screen, "Back", -270, 440, menu, "ButtonBack");
+			Button(screen, "Back", -270, 440, menu, "ButtonBack", "BTN BACK");
 			menu.textUpgradeMessage = Text(screen, "Upgrade Message", 0, 250);
 			menu.textTrialMinutes = Text(screen, "Trial Minutes", 0, 180);
 			Button(screen, "Buy", 0, 50, menu, "ButtonUpgrade", "BTN BUY");
@@ -436,35 +437,35 @@ namespace Host
 				for (int i = 0; i < 6; i++) Node("Marking", button.transMarkings6x6).AddComponent<tk2dTiledSprite>();
 				menu.spriteButtons[n] = button.spriteButton;
 			}
-			menu.spriteButtons[0] = Button(screen, "Erase", -256, -300, menu, "ButtonX").AddComponent<tk2dSlicedSprite>();
-			menu.spriteButtonNotes = Button(screen, "Notes", -128, -300, menu, "ButtonNotes").AddComponent<tk2dSlicedSprite>();
-			menu.spriteButtonUndo = Button(screen, "Undo", 0, -300, menu, "ButtonUndo").AddComponent<tk2dSlicedSprite>();
-			Button(screen, "Menu", 128, -300, menu, "ButtonMenu");
-			Button(screen, "Tools", 256, -300, menu, "ButtonGameplayMenu");
+			menu.spriteButtons[0] = Button(screen, "Erase", -256, -300, menu, "ButtonX", "BTN ERASE").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonNotes = Button(screen, "Notes", -128, -300, menu, "ButtonNotes", "BTN NOTES").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonUndo = Button(screen, "Undo", 0, -300, menu, "ButtonUndo", "BTN UNDO").AddComponent<tk2dSlicedSprite>();
+			Button(screen, "Menu", 128, -300, menu, "ButtonMenu", "BTN MENU");
+			Button(screen, "Tools", 256, -300, menu, "ButtonGameplayMenu", "BTN TOOLS");
 			menu.textTime = Text(screen, "Time", 0, -380);
 
 			// The pause menu and the tools menu
 			menu.spriteIngamePopupMenuDarkenedBackground = Sprite<tk2dSlicedSprite>(screen, "Menu Background", 0, 0, false);
 			menu.transIngamePopupMenu = Node("Pause Menu", screen, 0, 0, false).transform;
 			menu.textMenuPuzzleInfo = Text(menu.transIngamePopupMenu, "Puzzle Info", 0, 250);
-			Button(menu.transIngamePopupMenu, "Resume", 0, 150, menu, "ButtonCloseIngamePopupMenu");
-			Button(menu.transIngamePopupMenu, "Restart", 0, 80, menu, "ButtonRestart");
+			Button(menu.transIngamePopupMenu, "Resume", 0, 150, menu, "ButtonCloseIngamePopupMenu", "BTN RESUME");
+			Button(menu.transIngamePopupMenu, "Restart", 0, 80, menu, "ButtonRestart", "BTN RESTART");
 			Button(menu.transIngamePopupMenu, "Settings", 0, 10, menu, "ButtonSettings", "BTN SETTINGS");
-			Button(menu.transIngamePopupMenu, "Goals", 0, -60, menu, "ButtonGoals");
+			Button(menu.transIngamePopupMenu, "Goals", 0, -60, menu, "ButtonGoals", "BTN GOALS");
 			Button(menu.transIngamePopupMenu, "Help", 0, -130, menu, "ButtonHelpFromMenu", "BTN HELP");
-			Button(menu.transIngamePopupMenu, "Main Menu", 0, -200, menu, "ButtonBackToMenu");
-			menu.goButtonShowWordoku = Button(menu.transIngamePopupMenu, "Show Word", 0, -270, menu, "ButtonShowWordokuWord");
+			Button(menu.transIngamePopupMenu, "Main Menu", 0, -200, menu, "ButtonBackToMenu", "BTN MAIN MENU");
+			menu.goButtonShowWordoku = Button(menu.transIngamePopupMenu, "Show Word", 0, -270, menu, "ButtonShowWordokuWord", "BTN SHOW WORD");
 
 			menu.transIngameGameplayMenu = Node("Tools Menu", screen, 0, 0, false).transform;
 			menu.textMenuGameplay = Text(menu.transIngameGameplayMenu, "Tip", 0, 250);
-			menu.spriteButtonGetHint = Button(menu.transIngameGameplayMenu, "Hint", 0, 150, menu, "ButtonGetHint").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonGetHint = Button(menu.transIngameGameplayMenu, "Hint", 0, 150, menu, "ButtonGetHint", "BTN HINT").AddComponent<tk2dSlicedSprite>();
 			menu.toggleAutoNotes = (tk2dUIToggleControl)Toggle<tk2dUIToggleControl>(menu.transIngameGameplayMenu, "toggleAutoNotes", 0, 80, menu, "ButtonToggleAutonotes");
-			menu.textToggleAutoNotes = Text(menu.toggleAutoNotes.transform, "Label", -200, 0);
+			menu.textToggleAutoNotes = Text(menu.toggleAutoNotes.transform, "Label", -200, 0, "BTN AUTO NOTES");
 			menu.toggleAutoNotes.descriptionTextMesh = menu.textToggleAutoNotes;
-			Button(menu.transIngameGameplayMenu, "Fill Notes", 0, 10, menu, "ButtonFillNotesOnce");
-			Button(menu.transIngameGameplayMenu, "Clear Notes", 0, -60, menu, "ButtonClearAllNotes");
+			Button(menu.transIngameGameplayMenu, "Fill Notes", 0, 10, menu, "ButtonFillNotesOnce", "BTN FILL NOTES");
+			Button(menu.transIngameGameplayMenu, "Clear Notes", 0, -60, menu, "ButtonClearAllNotes", "BTN CLEAR NOTES");
 			Button(menu.transIngameGameplayMenu, "Help", 0, -200, menu, "ButtonHelp", "BTN HELP");
-			Button(menu.transIngameGameplayMenu, "Close", 0, -270, menu, "ButtonCloseIngameGameplayMenu");
+			Button(menu.transIngameGameplayMenu, "Close", 0, -270, menu, "ButtonCloseIngameGameplayMenu", "BTN CLOSE");
 
 			// The window shown on a win
 			menu.transPuzzleWonMessage = Node("Puzzle Won", screen, 0, 0, false).transform;
@@ -477,9 +478,9 @@ namespace Host
 			menu.spriteStar2 = Sprite<tk2dSprite>(won, "Star 2", 60, 40, false, ui, "Star Off");
 			menu.spriteStar1_2 = Sprite<tk2dSprite>(won, "Star 1 Won", -60, 40, false, ui, "Star");
 			menu.spriteStar2_2 = Sprite<tk2dSprite>(won, "Star 2 Won", 60, 40, false, ui, "Star");
-			menu.spriteButtonNextLevel = Button(won, "Next Level", 0, -60, menu, "ButtonWonNextLevel").AddComponent<tk2dSlicedSprite>();
-			menu.spriteButtonReplayLevel = Button(won, "Replay", 0, -140, menu, "ButtonWonReplayLevel").AddComponent<tk2dSlicedSprite>();
-			menu.spriteButtonMainMenu = Button(won, "Main Menu", 0, -220, menu, "ButtonWonMainMenu").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonNextLevel = Button(won, "Next Level", 0, -60, menu, "ButtonWonNextLevel", "BTN NEXT").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonReplayLevel = Button(won, "Replay", 0, -140, menu, "ButtonWonReplayLevel", "BTN REPLAY").AddComponent<tk2dSlicedSprite>();
+			menu.spriteButtonMainMenu = Button(won, "Main Menu", 0, -220, menu, "ButtonWonMainMenu", "BTN MAIN MENU").AddComponent<tk2dSlicedSprite>();
 
 			// The killer combinations window, spawned from its pool
 			GameObject window = Asset("Combinations");

@@ -26,6 +26,9 @@ namespace Host
 				printed.Add(box.transMessageBox);
 			}
 
+			TouchScreenKeyboard keyboard = TouchScreenKeyboard.Current;
+			if (keyboard != null && !keyboard.done) output.WriteLine("keyboard: " + keyboard.text);
+
 			GameBehavior game = Globals.gameBehavior;
 			if (menus != null && menus.currentMenu == MenuAdminBehavior.MenuType.Gameplay && game != null && game.transNumbersObject.childCount == 81)
 			{

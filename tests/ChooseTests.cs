@@ -10,9 +10,9 @@ public class ChooseTests
 		string data = Play.NewDataFolder();
 		string first = Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboGameMode\npress MenuSelectMode ButtonMini\n"
 			+ "press MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode ButtonDiffHardest\nshow", data);
-		Assert.Contains("screen: SelectMode\nMini\nVery hard\n", first);
+		Assert.Contains("\nMini\nVery hard\n", first);
 		string again = Play.Run("press MenuMain ButtonPlay\nshow", data);
-		Assert.Contains("screen: SelectMode\nMini\nVery hard\n", again);
+		Assert.Contains("\nMini\nVery hard\n", again);
 	}
 
 	[Fact]

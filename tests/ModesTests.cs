@@ -76,7 +76,7 @@ public class ModesTests
 		Assert.Contains("\n" + all + "\n1 | 2 | 3", s[6]);
 		string greyed = string.Join(" / ", combinations.Select(c => c.Contains(v) ? string.Join(",", c) : "^c777F" + string.Join(",", c) + "^cFFFF")) + " / ";
 		Assert.Contains("\n" + greyed + "\n1 | 2 | 3", s[9]);
-		Assert.Contains("1 | 2 | 3 | 4 | 5 | 6 | 7 | 8 | 9\n" + greyed, s[11]);
+		Assert.True(s[11].IndexOf("\n" + greyed + "\n") > s[11].IndexOf("1 | 2 | 3 | 4 | 5 | 6 | 7 | 8 | 9"));
 		Assert.DoesNotContain(greyed, s[13]);
 		Assert.DoesNotContain("ButtonCloseCombinationWindow", s[13]);
 	}

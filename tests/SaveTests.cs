@@ -60,7 +60,7 @@ public class SaveTests
 			+ "press MessageBoxBehaviour ButtonCancel\npress MenuGameplay Button" + killer.Solution[0, 0] + "\n" + killer.Tap(0, 0) + "\nquit", data);
 		string[] s = Play.Steps(Play.Run("press MenuGameplay ButtonMenu\npress MenuGameplay ButtonBackToMenu\npress MenuMain ButtonPlay\nshow\n"
 			+ "press MenuSelectMode ButtonStartGame\nshow\npress MessageBoxBehaviour ButtonConfirm\nshow", data));
-		Assert.Contains("screen: SelectMode\nKiller\n", s[3]);
+		Assert.Contains("\nKiller\nVery easy\n", s[3]);
 		Assert.Contains("message: You have a game in progress: / ^cFF0FPuzzle # 1 (Very easy)", s[5]);
 		Assert.Equal(killer.Solution[0, 0].ToString(), Play.Board(s[7])[0].Substring(0, 1));
 	}

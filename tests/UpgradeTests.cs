@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+public class UpgradeTests
+{
+	[Fact]
+	public void BuyingFailsRestoringFindsNothingAndAnUnknownCodeIsWrong()
+	{
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonUpgrade\nshow\npress MenuUpgrade ButtonUpgrade\nshow\npress MessageBoxBehaviour ButtonConfirm\n"
+			+ "press MenuUpgrade ButtonRestore\nshow\npress MessageBoxBehaviour ButtonConfirm\npress MenuUpgrade ButtonCode\nshow\ntype ABC123\nshow\n"
+			+ "press MessageBoxBehaviour ButtonConfirm\nkey Escape\nshow"));
+		Assert.Contains("\nUnlock all extra puzzle packs in every mode and remove the ads, all for $2.95!\n", s[1]);
+		Assert.Contains("message: The purchase could not be completed.", s[3]);
+		Assert.Contains("message: No previous purchases were found.", s[6]);
+		Assert.Contains("keyboard: Enter your code: ", s[9]);
+		Assert.Contains("message: This code is not valid.", s[11]);
+		Assert.Contains("screen: Main", s[14]);
+		Assert.Contains("ButtonUpgrade", s[14]);
+	}
+
+	// Runs the game in this process, in its own load context, so that the billing stand-in can be told
+	// here, and only here, that the store reports the item bought.
+	sealed class GameContext : AssemblyLoadContext
+	{
+		public GameContext() : base(true) { }
+		protected override Assembly Load(AssemblyName name)
+		{
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return name.Name == "Host" || name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(path) : null;
+		}
+	}
+
+	[Fact]
+	public void ABoughtGameHidesTheUpgradeButtonAndShowsEveryPack()
+	{
+		GameContext context = new GameContext();
+		Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
+		var purchases = (Dictionary<string, int>)stubs.GetType("Unibiller").GetField("purchases", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		purchases["pack1"] = 1;
+		Assembly host = context.LoadFromAssemblyName(new AssemblyName("Host"));
+		StringWriter output = new StringWriter();
+		host.GetType("Host.Program").GetMethod("Run").Invoke(null, new object[] { new[] { "--data", Play.NewDataFolder() },
+			new StringReader("show\npress MenuMain ButtonPlay\npress MenuSelectMode ButtonSeeAllPuzzles\nshow"), output });
+		context.Unload();
+		string[] s = Play.Steps(output.ToString());
+		Assert.Contains("screen: Main", s[0]);
+		Assert.DoesNotContain("ButtonUpgrade", s[0]);
+		Assert.Contains("tiles: PackA PackB PackC PackD PackE PackF PackG PackH PackI PackJ PackK PackL PackM PackN PackO PackP PackQ PackR\n", s[3]);
+	}
+}
