@@ -188,7 +188,7 @@ namespace Host
 			return t.gameObject.activeInHierarchy && Math.Abs(scale.x) > 1e-3f && Math.Abs(scale.y) > 1e-3f && Math.Abs(p.x) < 1000 && Math.Abs(p.y) < 1000;
 		}
 
-		static T GetComponentInParentOf<T>(this Component c) where T : Component
+		internal static T GetComponentInParentOf<T>(this Component c) where T : Component
 		{
 			for (Transform t = c.transform; t != null; t = t.parent)
 			{

@@ -20,7 +20,8 @@ namespace Host
 
 			foreach (MessageBoxBehaviour box in Engine.FindAll<MessageBoxBehaviour>().Where(b => b.isActive))
 			{
-				output.WriteLine("message: " + Flat(box.textMessage.text));
+				IEnumerable<tk2dTextMesh> texts = box.transMessageBox.GetComponentsInChildren<tk2dTextMesh>().Where(t => t.GetComponentInParentOf<tk2dUIItem>() == null);
+				output.WriteLine("message: " + string.Join(" / ", texts.Select(t => Flat(t.text)).Where(t => t.Length > 0)));
 				output.WriteLine("message buttons: " + string.Join(" | ", Program.Buttons().Where(b => b.transform.IsChildOf(box.transMessageBox) && b.transform != box.transBlackBack)
 					.Select(b => b.SendMessageOnClickMethodName + Label(b))));
 				printed.Add(box.transMessageBox);

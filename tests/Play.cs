@@ -18,7 +18,7 @@ public static class Play
 
 	/// <summary>Runs the commands; with killed set, the process is then killed instead of reaching
 	/// the end of its input, as a device ends an app that it sent to the background.</summary>
-	public static string Run(string commands, string data = null, string server = null, bool killed = false)
+	public static string Run(string commands, string data = null, string server = null, bool killed = false, StringBuilder log = null)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet")
 		{
@@ -37,7 +37,7 @@ public static class Play
 		}
 		using (Process process = Process.Start(start))
 		{
-			process.ErrorDataReceived += (s, e) => { };
+			process.ErrorDataReceived += (s, e) => { if (log != null && e.Data != null) lock (log) log.Append(e.Data + "\n"); };
 			process.BeginErrorReadLine();
 			process.StandardInput.Write(commands.Replace("\r", "") + "\n");
 			string output;
@@ -57,6 +57,7 @@ public static class Play
 				output = process.StandardOutput.ReadToEnd();
 			}
 			if (!process.WaitForExit(120000)) process.Kill();
+			process.WaitForExit();
 			return output;
 		}
 	}
