@@ -27,6 +27,7 @@ public static class Play
 			RedirectStandardError = true,
 			UseShellExecute = false
 		};
+		start.Environment["LANG"] = start.Environment["LC_ALL"] = "en_US.UTF-8"; // the game starts in the device's language
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 		start.ArgumentList.Add("--data");
 		start.ArgumentList.Add(data ?? NewDataFolder());

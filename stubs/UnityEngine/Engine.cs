@@ -242,13 +242,8 @@ namespace UnityEngine
 				building = wasBuilding;
 				creatingAsset = wasAsset;
 			}
+			// The copy is placed at the root of the scene.
 			GameObject root = copies[0];
-			root.transform.parentRef = null;
-			if (original.transform.parentRef != null && !original.isAsset && original.transform.root.gameObject.isAsset == false)
-			{
-				root.transform.parentRef = original.transform.parentRef;
-				original.transform.parentRef.children.Add(root.transform);
-			}
 			if (!building)
 			{
 				foreach (GameObject go in copies)
