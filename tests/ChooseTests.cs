@@ -66,7 +66,9 @@ public class ChooseTests
 		string[] modes = { "9x9 'Medium'", "6x6 'Very hard'", "Wordoku 'Very easy'", "Killer 'Medium'", "9x9 'Very easy'", "6x6 'Medium'",
 			"9x9 'Very hard'", "Killer 'Very easy'", "Wordoku 'Medium'", "6x6 'Very easy'" };
 		string[] steps = Play.Steps(Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonDailyChallenge\nshow\npress MessageBoxBehaviour ButtonConfirm\n"
-			+ "press MessageBoxBehaviour ButtonCancel\nshow\npress MenuGameplay ButtonGameplayMenu\npress MenuGameplay ButtonGetHint\nshow"));
+			+ "press MessageBoxBehaviour ButtonCancel\nshow\npress MenuGameplay ButtonGameplayMenu\npress MenuGameplay ButtonGetHint\nshow\n"
+			+ "press MenuGameplay ButtonCloseIngameGameplayMenu\npress MenuGameplay ButtonMenu\npress MenuGameplay ButtonBackToMenu\npress MenuMain ButtonPlay\n"
+			+ "press MenuSelectMode ButtonDailyChallenge\nshow\npress MessageBoxBehaviour ButtonConfirm\nshow"));
 		Assert.Contains("message: Today's challenge: / ^cFF0F" + modes[day % 10], steps[2]);
 		string[] board = Play.Board(steps[5]);
 		string file = files[day % 10];
@@ -80,5 +82,7 @@ public class ChooseTests
 			Assert.Equal(9, board.Length);
 		}
 		Assert.DoesNotContain("message:", steps[8]);
+		Assert.Contains("message: You have a game in progress:", steps[14]);
+		Assert.Equal(board, Play.Board(steps[16]));
 	}
 }

@@ -90,6 +90,20 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void UndoPutsBackTheNotesAMoveRemoved()
+	{
+		(int x, int y) = P.FirstEmpty();
+		int v = P.Solution[x, y];
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleUpdateNotes\nkey Escape\n" + Start
+			+ "press MenuGameplay ButtonGameplayMenu\npress MenuGameplay ButtonFillNotesOnce\nshow\npress MenuGameplay Button" + v + "\n" + P.Tap(x, y)
+			+ "\nshow\npress MenuGameplay ButtonUndo\nshow"));
+		string notes = s[8].Split("notes: ")[1].Split('\n')[0];
+		Assert.NotEqual(notes, s[11].Split("notes: ")[1].Split('\n')[0]);
+		Assert.Equal(notes, s[13].Split("notes: ")[1].Split('\n')[0]);
+		Assert.Equal(".", Cell(s[13], x, y));
+	}
+
+	[Fact]
 	public void AHintAsksRevealsTheTappedCellAndCostsTheSecondStar()
 	{
 		(int x, int y) = P.FirstEmpty();

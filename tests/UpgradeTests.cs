@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -44,11 +45,15 @@ public class UpgradeTests
 		Assembly host = context.LoadFromAssemblyName(new AssemblyName("Host"));
 		StringWriter output = new StringWriter();
 		host.GetType("Host.Program").GetMethod("Run").Invoke(null, new object[] { new[] { "--data", Play.NewDataFolder() },
-			new StringReader("show\npress MenuMain ButtonPlay\npress MenuSelectMode ButtonSeeAllPuzzles\nshow"), output });
+			new StringReader("show\npress MenuMain ButtonPlay\npress MenuSelectMode ButtonSeeAllPuzzles\nshow\nclick PackJ\npress MessageBoxBehaviour ButtonConfirm\n"
+				+ "click 0\npress MessageBoxBehaviour ButtonCancel\nshow"), output });
 		context.Unload();
 		string[] s = Play.Steps(output.ToString());
 		Assert.Contains("screen: Main", s[0]);
 		Assert.DoesNotContain("ButtonUpgrade", s[0]);
-		Assert.Contains("tiles: PackA PackB PackC PackD PackE PackF PackG PackH PackI PackJ PackK PackL PackM PackN PackO PackP PackQ PackR\n", s[3]);
+		Assert.EndsWith("tiles: PackA PackB PackC PackD PackE PackF PackG PackH PackI PackJ PackK PackL PackM PackN PackO PackP PackQ PackR", s[3]);
+		// Pack J's first level is the first record of the second set's file.
+		Puzzle level = Puzzle.Classic("2_9_VE", 0);
+		Assert.Equal(Enumerable.Range(0, 9).Select(level.GivenRow), Play.Board(s[8]));
 	}
 }
