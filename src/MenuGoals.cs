@@ -53,7 +53,7 @@ public class MenuGoals : MenuBaseBehavior
 			goalItem.textGoalReward.Commit();
 			if (goal.showProgress && !goal.obtained)
 			{
-				goalItem.textGoalProgress.text = Mathf.RoundToInt(Mathf.Clamp01((float)goal.progress / goal.goalValue) * goal.goalValue) + "/" + goal.goalValue;
+				goalItem.textGoalProgress.text = System.Math.Min(goal.progress, goal.goalValue) + "/" + goal.goalValue;
 			}
 			else
 			{

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public enum GoEaseType { Linear, SineIn, SineOut, SineInOut, BackIn, BackOut, BackInOut }
+public enum GoEaseType { Linear, SineIn, SineOut, BackIn, BackOut }
 
 public enum GoTweenState { Running, Paused, Complete, Destroyed }
 
@@ -139,10 +139,8 @@ public class GoTween : AbstractGoTween
 		{
 			case GoEaseType.SineIn: return 1f - (float)Math.Cos(t * Math.PI / 2);
 			case GoEaseType.SineOut: return (float)Math.Sin(t * Math.PI / 2);
-			case GoEaseType.SineInOut: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
 			case GoEaseType.BackIn: return t * t * ((s + 1) * t - s);
 			case GoEaseType.BackOut: t -= 1; return t * t * ((s + 1) * t + s) + 1;
-			case GoEaseType.BackInOut: return t < 0.5f ? Ease(GoEaseType.BackIn, t * 2) / 2 : 0.5f + Ease(GoEaseType.BackOut, t * 2 - 1) / 2;
 			default: return t;
 		}
 	}

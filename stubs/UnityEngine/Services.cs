@@ -73,7 +73,6 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation LoadLevelAsync(string levelName) { Engine.RequestLevel(levelName); return new AsyncOperation(); }
-		public static void LoadLevel(string levelName) { Engine.RequestLevel(levelName); }
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { Console.Out.WriteLine("open url: " + url); }
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
@@ -83,7 +82,6 @@ namespace UnityEngine
 	{
 		public static float time { get { return Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameStep; } }
-		public static float realtimeSinceStartup { get { return Engine.time; } }
 		public static int frameCount { get { return Engine.frame; } }
 	}
 
@@ -97,8 +95,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static bool fullScreen { get; set; }
-		public static int width { get { return Engine.ScreenWidth; } }
-		public static int height { get { return Engine.ScreenHeight; } }
 	}
 
 	public static class QualitySettings
@@ -150,8 +146,7 @@ namespace UnityEngine
 					foreach (var p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)))
 					{
 						if (p.Value.ValueKind == JsonValueKind.String) values[p.Key] = p.Value.GetString();
-						else if (p.Value.TryGetInt32(out int i)) values[p.Key] = i;
-						else values[p.Key] = p.Value.GetSingle();
+						else values[p.Key] = p.Value.GetInt32();
 					}
 				}
 				return values;
@@ -161,11 +156,9 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static void Save()
 		{
@@ -177,7 +170,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -257,7 +249,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Camera : Behaviour
+	public class Camera : Component
 	{
 		public int pixelWidth { get { return Engine.ScreenWidth; } }
 		public int pixelHeight { get { return Engine.ScreenHeight; } }
@@ -269,11 +261,6 @@ namespace UnityEngine
 		{
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (p.x - pixelWidth / 2f) * unitsPerPixel, c.y + (p.y - pixelHeight / 2f) * unitsPerPixel, c.z + p.z);
-		}
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			Vector3 c = transform.position;
-			return new Vector3((w.x - c.x) / unitsPerPixel + pixelWidth / 2f, (w.y - c.y) / unitsPerPixel + pixelHeight / 2f, w.z - c.z);
 		}
 	}
 
@@ -287,7 +274,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 	}
 
 	public static class Physics
@@ -313,7 +299,7 @@ namespace UnityEngine
 				float along = direction.z >= 0 ? centre.z - Math.Abs(half.z) - origin.z : origin.z - centre.z - Math.Abs(half.z);
 				if (along < -2 * Math.Abs(half.z) || along > distance || along >= best) continue;
 				best = along;
-				hitInfo = new RaycastHit { collider = box, point = new Vector3(origin.x, origin.y, centre.z) };
+				hitInfo = new RaycastHit { collider = box };
 			}
 			return hitInfo.collider != null;
 		}

@@ -89,9 +89,8 @@ public class tk2dTextMesh : MonoBehaviour
 	public int maxChars { get; set; } = 16;
 	public int wordWrapWidth { get; set; }
 	public TextAnchor anchor { get; set; } = TextAnchor.MiddleCenter;
-	public int commits { get; private set; }
 
-	public void Commit() { commits++; }
+	public void Commit() { }
 
 	public Bounds GetEstimatedMeshBoundsForString(string str)
 	{
