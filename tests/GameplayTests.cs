@@ -4,7 +4,7 @@ using Xunit;
 
 public class GameplayTests
 {
-	const string Start = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
+	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 
 	static string Cell(string show, int x, int y) { return Play.Board(show)[y].Substring(x, 1); }

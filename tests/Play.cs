@@ -9,6 +9,9 @@ using System.Text;
 
 public static class Play
 {
+	/// <summary>From the main menu into the chosen classic puzzle, declining the quick help.</summary>
+	public const string StartClassic = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
+
 	public static string NewDataFolder()
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));

@@ -4,7 +4,7 @@ using Xunit;
 
 public class SaveTests
 {
-	const string Start = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
+	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 
 	static string Moves()

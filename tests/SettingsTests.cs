@@ -3,7 +3,7 @@ using Xunit;
 
 public class SettingsTests
 {
-	const string Start = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
+	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 	static readonly string[] Options = { "toggleCompleteSet", "toggleDoubleNumbers", "toggleShowTime", "toggleRemainingSum", "toggleFillNotesStart",
 		"toggleInputMethod", "toggleUpdateNotes", "toggleMarkNumberButton" };
