@@ -85,13 +85,8 @@ namespace Host
 				case "press":
 					Need(words, 3, "press COMPONENT METHOD");
 					tk2dUIItem button = Buttons().FirstOrDefault(b => b.SendMessageOnClickMethodName == words[2] && HasComponent(b.sendMessageTarget, words[1]));
-					if (button != null) button.Press();
-					else
-					{
-						// No button on the screen sends it: the message goes to the active object carrying the component.
-						MonoBehaviour target = Engine.FindAll<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == words[1]);
-						if (target == null || !Engine.Send(target, words[2])) { output.WriteLine("no such button: " + words[1] + " " + words[2]); return; }
-					}
+					if (button == null) { output.WriteLine("no such button on the screen: " + words[1] + " " + words[2]); return; }
+					button.Press();
 					break;
 				case "click":
 					Need(words, 2, "click NAME");

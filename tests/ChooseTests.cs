@@ -20,10 +20,9 @@ public class ChooseTests
 	{
 		string[] steps = Play.Steps(Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode ButtonDiffEasier\n"
 			+ "press MenuSelectMode ButtonComboGameMode\npress MenuSelectMode ButtonWordoku\nshow\n"
-			+ "press MenuSelectMode ButtonComboDifficulty\nshow\npress MenuSelectMode ButtonDiffHarder\nkey Escape\nshow"));
+			+ "press MenuSelectMode ButtonComboDifficulty\nshow"));
 		Assert.Contains("Wordoku\nVery easy\n", steps[5]);
 		Assert.DoesNotContain("ButtonDiffHarder", steps[7]);
-		Assert.Contains("Wordoku\nVery easy\n", steps[10]);
 	}
 
 	[Fact]

@@ -14,8 +14,8 @@ public class ModesTests
 	public void MiniIsPlayedWithSixNumbersToTheWin()
 	{
 		Puzzle p = Puzzle.Classic("1_6_VE", 0, 6);
-		string[] s = Play.Steps(Play.Run(StartMode("ButtonMini") + "press MenuGameplay Button7\nshow\n" + p.FillCommands() + "wait 2\nshow"));
-		Assert.Contains("buttons: Button1 Button2 Button3 Button4 Button5 Button6 ButtonX", s[6]);
+		string[] s = Play.Steps(Play.Run(StartMode("ButtonMini") + "show\n" + p.FillCommands() + "wait 2\nshow"));
+		Assert.Contains("buttons: Button1 Button2 Button3 Button4 Button5 Button6 ButtonX", s[5]);
 		Assert.Contains("Puzzle 1 solved!", s[^1]);
 		Assert.Equal(6, Play.Board(s[^1]).Length);
 	}

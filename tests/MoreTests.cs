@@ -60,7 +60,7 @@ public class MoreTests
 	public void TheRatePromptFollowsTheOnlineOptionsAndItsAnswers()
 	{
 		string server = Play.NewDataFolder(), data = Play.NewDataFolder();
-		File.WriteAllText(Path.Combine(server, "android_feed.txt"), "feed\n[options]\nshowrating=1;\n");
+		File.WriteAllText(Path.Combine(server, "android_feed.txt"), "feed\n[options]\nshowrating=1;code=abc123;\n");
 		string[] first = Play.Steps(Play.Run(StartClassic("ButtonDiffEasiest") + Wins("1_9_VE", 0, 5) + "show\npress MenuGameplay ButtonWonNextLevel\n"
 			+ Wins("1_9_VE", 5, 1) + "show\npress MessageBoxBehaviour ButtonRateMaybe\nshow", data, server));
 		Assert.DoesNotContain("ButtonRateYes", first.First(x => x.StartsWith("show")));
@@ -76,7 +76,9 @@ public class MoreTests
 		Assert.DoesNotContain("ButtonRateYes", second[^1]);
 		Assert.Contains("Puzzle 10 solved!", second[^1]);
 
-		string third = Play.Run(StartClassic("ButtonDiffEasiest") + Wins("1_9_VE", 0, 6) + "press MessageBoxBehaviour ButtonRateYes\nresume\nshow", null, server);
+		// The options' unlock code never reaches the game: the Code button stays hidden.
+		string third = Play.Run("press MenuMain ButtonUpgrade\nshow\nkey Escape\n" + StartClassic("ButtonDiffEasiest") + Wins("1_9_VE", 0, 6) + "press MessageBoxBehaviour ButtonRateYes\nresume\nshow", null, server);
+		Assert.DoesNotContain("ButtonCode", Play.Steps(third)[1]);
 		Assert.Contains("open url: market://details?id=", third);
 		Assert.DoesNotContain("ButtonRateYes", Play.Steps(third)[^1]);
 	}

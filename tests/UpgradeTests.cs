@@ -9,18 +9,18 @@ using Xunit;
 public class UpgradeTests
 {
 	[Fact]
-	public void BuyingFailsRestoringFindsNothingAndAnUnknownCodeIsWrong()
+	public void BuyingFailsRestoringFindsNothingAndNoHiddenMethodUnlocks()
 	{
-		string[] s = Play.Steps(Play.Run("press MenuMain ButtonUpgrade\nshow\npress MenuUpgrade ButtonUpgrade\nshow\npress MessageBoxBehaviour ButtonConfirm\n"
-			+ "press MenuUpgrade ButtonRestore\nshow\npress MessageBoxBehaviour ButtonConfirm\npress MenuUpgrade ButtonCode\nshow\ntype ABC123\nshow\n"
-			+ "press MessageBoxBehaviour ButtonConfirm\nkey Escape\nshow"));
-		Assert.Contains("\nUnlock all extra puzzle packs in every mode and remove the ads, all for $2.95!\n", s[1]);
-		Assert.Contains("message: The purchase could not be completed.", s[3]);
-		Assert.Contains("message: No previous purchases were found.", s[6]);
-		Assert.Contains("keyboard: Enter your code: ", s[9]);
-		Assert.Contains("message: This code is not valid.", s[11]);
-		Assert.Contains("screen: Main", s[14]);
-		Assert.Contains("ButtonUpgrade", s[14]);
+		string[] s = Play.Steps(Play.Run("press AdminBehavior UnlockPurchase\npress MenuMain ButtonUpgrade\nshow\npress MenuUpgrade ButtonUpgrade\nshow\n"
+			+ "press MessageBoxBehaviour ButtonConfirm\npress MenuUpgrade ButtonRestore\nshow\npress MessageBoxBehaviour ButtonConfirm\npress MenuUpgrade ButtonCode\n"
+			+ "key Escape\nshow"));
+		Assert.Contains("no such button on the screen: AdminBehavior UnlockPurchase", s[0]);
+		Assert.Contains("\nUnlock all extra puzzle packs in every mode and remove the ads, all for $2.95!\n", s[2]);
+		Assert.Contains("message: The purchase could not be completed.", s[4]);
+		Assert.Contains("message: No previous purchases were found.", s[7]);
+		Assert.Contains("no such button on the screen: MenuUpgrade ButtonCode", s[9]);
+		Assert.Contains("screen: Main", s[11]);
+		Assert.Contains("ButtonUpgrade", s[11]);
 	}
 
 	// Runs the game in this process, in its own load context, so that the billing stand-in can be told

@@ -1,13 +1,15 @@
 // Stand-in for the engine's services that the game's scripts call: Application, Time, Input, Screen,
 // PlayerPrefs (one JSON file in persistentDataPath), Resources (text assets beside the build),
 // Debug (standard error), WWW (the game's server stand-in is a folder the host names, else no
-// server answers), the on-screen keyboard, the camera, colliders and raycasts, and the plain
+// server answers; the server that hands out unlock codes is not rebuilt and always refuses: no
+// answer carries the options' code item), the on-screen keyboard, the camera, colliders and raycasts, and the plain
 // device, Android and rendering types.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -201,7 +203,8 @@ namespace UnityEngine
 	}
 
 	// A request completes at once: with the file that the server folder holds under the address's
-	// last segment, else with the error that no server answered.
+	// last segment, else with the error that no server answered. The unlock code server always
+	// refuses: the `code` item of an [options] section is left out of the answer.
 	public sealed class WWW
 	{
 		public string url { get; private set; }
@@ -218,8 +221,17 @@ namespace UnityEngine
 			string segment = url.Split('?')[0].TrimEnd('/');
 			segment = segment.Substring(segment.LastIndexOf('/') + 1);
 			string file = Engine.ServerFolder == null || segment.Length == 0 ? null : Path.Combine(Engine.ServerFolder, segment);
-			if (form == null && file != null && File.Exists(file)) bytes = File.ReadAllBytes(file);
+			if (form == null && file != null && File.Exists(file)) bytes = WithoutCode(File.ReadAllBytes(file));
 			else error = "Couldn't resolve host '" + (Uri.TryCreate(url, UriKind.Absolute, out Uri u) ? u.Host : url) + "'";
+		}
+
+		// Options are items "key=value" split by ';', the lines of the section joined (NorvitiaNetwork, OnlineOptions).
+		static byte[] WithoutCode(byte[] file)
+		{
+			string text = System.Text.Encoding.UTF8.GetString(file);
+			string kept = Regex.Replace(text, @"(?i)(?<=^|[\r\n])(\[[^\r\n]*options[^\r\n]*)((?:(?:\r\n?|\n)(?!\[)[^\r\n]*)*)", m => m.Groups[1].Value + string.Join(";",
+				m.Groups[2].Value.Split(';').Select(item => Regex.Replace(item, @"[\r\n]", "").Split('=')[0].Trim() == "code" ? Regex.Replace(item, @"[^\r\n]", "") : item)));
+			return kept == text ? file : System.Text.Encoding.UTF8.GetBytes(kept);
 		}
 	}
 
