@@ -131,6 +131,12 @@ namespace Host
 					Gesture(new DragGesture { Position = to, State = GestureRecognitionState.Ended }, "OnDrag");
 					Engine.MouseHeld = false;
 					break;
+				case "scroll":
+					Need(words, 2, "scroll VALUE");
+					tk2dUIScrollableArea area = Engine.FindAll<tk2dUIScrollableArea>().FirstOrDefault(a => Visible(a.transform));
+					if (area == null) { output.WriteLine("nothing scrolls on the screen"); return; }
+					area.Value = float.Parse(words[1], CultureInfo.InvariantCulture);
+					break;
 				case "key":
 					Need(words, 2, "key NAME");
 					if (!Enum.TryParse(words[1], true, out KeyCode key)) { output.WriteLine("unknown key: " + words[1]); return; }
@@ -154,7 +160,7 @@ namespace Host
 					Engine.Pause(false);
 					break;
 				default:
-					output.WriteLine("unknown command: " + verb + " (press, click, toggle, tap, longpress, drag, key, type, wait, show, pause, resume, quit)");
+					output.WriteLine("unknown command: " + verb + " (press, click, toggle, tap, longpress, drag, scroll, key, type, wait, show, pause, resume, quit)");
 					return;
 			}
 			Settle();
@@ -180,7 +186,21 @@ namespace Host
 		internal static bool Visible(Transform t)
 		{
 			Vector3 scale = t.lossyScale, p = t.position;
-			return t.gameObject.activeInHierarchy && Math.Abs(scale.x) > 1e-3f && Math.Abs(scale.y) > 1e-3f && Math.Abs(p.x) < 1000 && Math.Abs(p.y) < 1000;
+			return t.gameObject.activeInHierarchy && Math.Abs(scale.x) > 1e-3f && Math.Abs(scale.y) > 1e-3f && Math.Abs(p.x) < 1000 && Math.Abs(p.y) < 1000
+				&& InScrollWindow(t);
+		}
+
+		// A scroll area's content shows in its visible area alone, from the area's top down.
+		static bool InScrollWindow(Transform t)
+		{
+			for (Transform c = t; c.parent != null; c = c.parent)
+			{
+				tk2dUIScrollableArea area = c.parent.GetComponent<tk2dUIScrollableArea>();
+				if (area == null || area.contentContainer != c.gameObject) continue;
+				float top = area.transform.position.y, y = t.position.y;
+				return y <= top + 0.5f && y >= top - area.VisibleAreaLength - 0.5f;
+			}
+			return true;
 		}
 
 		internal static T GetComponentInParentOf<T>(this Component c) where T : Component

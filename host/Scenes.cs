@@ -273,7 +273,8 @@ namespace Host
 			MenuSelectLevel menu = screen.gameObject.AddComponent<MenuSelectLevel>();
 			Button(screen, "Back", -270, 440, menu, "ButtonBack", "BTN BACK");
 			menu.scMain = Collection(screen, "Level Sprites", "Star Small", "Star Small Off");
-			menu.scrollHelper = ScrollArea(screen, menu, 380, out menu.scrollAreaLevels);
+			menu.scrollHelper = ScrollArea(screen, menu, -100, out menu.scrollAreaLevels);
+			menu.scrollAreaLevels.ContentLength = 100 * 64f; // as the inspector gives it: the 100 tiles, 64 apart
 
 			GameObject item = Asset("Level Item");
 			SelectLevelItem level = item.AddComponent<SelectLevelItem>();
@@ -289,13 +290,17 @@ namespace Host
 
 		static ScrollHelperBehavior ScrollArea(Transform screen, Component target, float y, out tk2dUIScrollableArea area)
 		{
-			area = Node("Scroll Area", screen, 0, y).AddComponent<tk2dUIScrollableArea>();
+			// The game measures the masks from the top of the screen (ScrollHelperBehavior.SetupMasks).
+			Transform top = Node("Top", screen, 0, 480).transform;
+			area = Node("Scroll Area", top, 0, y).AddComponent<tk2dUIScrollableArea>();
 			area.contentContainer = Node("Content", area.transform);
-			area.scrollBar = Node("Scrollbar", screen, 300, y).AddComponent<tk2dUIScrollbar>();
+			area.SendMessageTarget = target.gameObject;
+			area.SendMessageOnScrollMethodName = "OnScrollBarScrolling";
+			area.scrollBar = Node("Scrollbar", top, 300, y).AddComponent<tk2dUIScrollbar>();
 			ScrollHelperBehavior helper = Node("Scroll Helper", screen).AddComponent<ScrollHelperBehavior>();
 			helper.scrollArea = area;
-			helper.transTopMask = Node("Top Mask", screen, 0, y).transform;
-			helper.transBottomMask = Node("Bottom Mask", screen, 0, -480).transform;
+			helper.transTopMask = Node("Top Mask", top, 0, y).transform;
+			helper.transBottomMask = Node("Bottom Mask", top, 0, -960).transform;
 			helper.spriteScrollBarBackground = Sprite<tk2dSlicedSprite>(area.scrollBar.transform, "Bar", 0, 0);
 			helper.spriteScrollKnob = Sprite<tk2dSlicedSprite>(area.scrollBar.transform, "Knob", 0, 0);
 			return helper;
@@ -312,17 +317,17 @@ namespace Host
 			Button(screen, "Previous Colour", -270, 300, menu, "ButtonPrevColor");
 			menu.textColorScheme = Text(screen, "Colour Scheme", 0, 300);
 			Button(screen, "Next Colour", 270, 300, menu, "ButtonNextColor");
-			menu.scrollHelper = ScrollArea(screen, menu, 240, out tk2dUIScrollableArea area);
+			menu.scrollHelper = ScrollArea(screen, menu, -200, out tk2dUIScrollableArea area);
 			Transform list = area.contentContainer.transform;
 			menu.toggleCompleteSet = Toggle<tk2dUIToggleButton>(list, "toggleCompleteSet", 200, -20, menu, "ToggleOption", "OPT COMPLETE SETS");
-			menu.toggleInvalidNumbers = Toggle<tk2dUIToggleButton>(list, "toggleInvalidNumbers", 200, -80, menu, "ToggleOption", "OPT INVALID NUMBERS");
-			menu.toggleDoubleNumbers = Toggle<tk2dUIToggleButton>(list, "toggleDoubleNumbers", 200, -140, menu, "ToggleOption", "OPT DOUBLE NUMBERS");
-			menu.toggleShowTime = Toggle<tk2dUIToggleButton>(list, "toggleShowTime", 200, -200, menu, "ToggleOption", "OPT SHOW TIME");
-			menu.toggleRemainingSum = Toggle<tk2dUIToggleButton>(list, "toggleRemainingSum", 200, -260, menu, "ToggleOption", "OPT REMAINING SUMS");
-			menu.toggleFillNotesStart = Toggle<tk2dUIToggleButton>(list, "toggleFillNotesStart", 200, -320, menu, "ToggleOption", "OPT FILL NOTES START");
-			menu.toggleInputMethod = Toggle<tk2dUIToggleButton>(list, "toggleInputMethod", 200, -380, menu, "ToggleOption", "OPT INPUT METHOD");
-			menu.toggleUpdateNotes = Toggle<tk2dUIToggleButton>(list, "toggleUpdateNotes", 200, -440, menu, "ToggleOption", "OPT UPDATE NOTES");
-			menu.toggleMarkNumberButton = Toggle<tk2dUIToggleButton>(list, "toggleMarkNumberButton", 200, -500, menu, "ToggleOption", "OPT MARK NUMBER BUTTON");
+			menu.toggleInvalidNumbers = Toggle<tk2dUIToggleButton>(list, "toggleInvalidNumbers", 200, -70, menu, "ToggleOption", "OPT INVALID NUMBERS");
+			menu.toggleDoubleNumbers = Toggle<tk2dUIToggleButton>(list, "toggleDoubleNumbers", 200, -120, menu, "ToggleOption", "OPT DOUBLE NUMBERS");
+			menu.toggleShowTime = Toggle<tk2dUIToggleButton>(list, "toggleShowTime", 200, -170, menu, "ToggleOption", "OPT SHOW TIME");
+			menu.toggleRemainingSum = Toggle<tk2dUIToggleButton>(list, "toggleRemainingSum", 200, -220, menu, "ToggleOption", "OPT REMAINING SUMS");
+			menu.toggleFillNotesStart = Toggle<tk2dUIToggleButton>(list, "toggleFillNotesStart", 200, -270, menu, "ToggleOption", "OPT FILL NOTES START");
+			menu.toggleInputMethod = Toggle<tk2dUIToggleButton>(list, "toggleInputMethod", 200, -320, menu, "ToggleOption", "OPT INPUT METHOD");
+			menu.toggleUpdateNotes = Toggle<tk2dUIToggleButton>(list, "toggleUpdateNotes", 200, -370, menu, "ToggleOption", "OPT UPDATE NOTES");
+			menu.toggleMarkNumberButton = Toggle<tk2dUIToggleButton>(list, "toggleMarkNumberButton", 200, -420, menu, "ToggleOption", "OPT MARK NUMBER BUTTON");
 		}
 
 		static void BuildHelp(Transform helpSelectMode, Transform helpGameplay, Transform connect, Transform credits)

@@ -43,18 +43,21 @@ public class ChooseTests
 	}
 
 	[Fact]
-	public void APackTileListsItsLevelsAndALevelTileStartsIt()
+	public void APackTileListsItsLevelsWhichScrollAndALevelTileStartsIt()
 	{
+		string pack = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonSeeAllPuzzles\nclick PackA\n";
 		string[] steps = Play.Steps(Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode ButtonDiffMedium\n"
-			+ "press MenuSelectMode ButtonSeeAllPuzzles\nshow\nclick PackA\nshow\npress MessageBoxBehaviour ButtonConfirm\nclick 3\n"
-			+ "press MessageBoxBehaviour ButtonCancel\nshow"));
+			+ "press MenuSelectMode ButtonSeeAllPuzzles\nshow\nclick PackA\nshow\npress MessageBoxBehaviour ButtonConfirm\nscroll 1\nshow\nclick 3\nclick 99\nshow\n"
+			+ "press MessageBoxBehaviour ButtonConfirm\n" + pack + "scroll 1\nscroll 0\nclick 3\npress MessageBoxBehaviour ButtonCancel\nshow"));
 		Assert.Contains("Classic - Medium", steps[4]);
 		Assert.EndsWith("tiles: PackA PackB PackC PackD PackE PackF PackG PackH PackI", steps[4]);
 		Assert.Contains("message: Tap a puzzle", steps[6]);
 		Assert.Contains("1 | --:-- | [Star Small Off] | [Star Small Off]", steps[6]);
-		Assert.Contains("\n13 | --:--", steps[6]);
+		Assert.Contains("\n100 | --:--", steps[9]);
+		Assert.Contains("nothing named 3 on the screen", steps[10]);
+		Assert.Contains("message: An error occurred while loading the puzzle", steps[12]);
 		Puzzle level4 = Puzzle.Classic("1_9_M", 3);
-		Assert.Equal(Enumerable.Range(0, 9).Select(level4.GivenRow), Play.Board(steps[10]));
+		Assert.Equal(Enumerable.Range(0, 9).Select(level4.GivenRow), Play.Board(steps[^1]));
 	}
 
 	[Fact]

@@ -237,7 +237,25 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public tk2dUIScrollbar scrollBar;
 	public float ContentLength { get; set; }
 	public float VisibleAreaLength { get; set; }
-	public float Value { get; set; }
+	public GameObject SendMessageTarget;
+	public string SendMessageOnScrollMethodName = string.Empty;
+	float scrollValue;
+
+	// 0 is the top, 1 the bottom: the content moves up by that share of what does not fit, and the
+	// target is told that the area scrolled.
+	public float Value
+	{
+		get { return scrollValue; }
+		set
+		{
+			float v = Math.Clamp(value, 0f, 1f);
+			if (v == scrollValue) return;
+			scrollValue = v;
+			Transform content = contentContainer.transform;
+			content.localPosition = new Vector3(content.localPosition.x, v * Math.Max(0, ContentLength - VisibleAreaLength), content.localPosition.z);
+			if (SendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName)) SendMessageTarget.transform.SendMessage(SendMessageOnScrollMethodName);
+		}
+	}
 }
 
 public class tk2dUIMask : MonoBehaviour
