@@ -1,6 +1,6 @@
 /*
- * The connect screen: the ways to follow and share the game. Visiting it is remembered in the
- * save; back returns to the screen it was opened from.
+ * The connect screen: the ways to follow and share the game; back returns to the screen it was
+ * opened from.
  */
 using UnityEngine;
 using Norvitia;
@@ -31,6 +31,5 @@ public class MenuConnect : MenuBaseBehavior
 	public override void OnTransitionToStart(MenuAdminBehavior.MenuType from, MenuAdminBehavior.MenuType to)
 	{
 		backTo = from;
-		Globals.savegame.hasVisitedShareScreen = true;
 	}
 }

@@ -659,9 +659,6 @@ public class MenuGameplay: MenuBaseBehavior
 		if(NorvitiaChartboostEvents.ShowingInterstitial)
 			return;
 		
-		if(NORVITIA.gameBehavior.puzzleSetup.sudokuType != PuzzleSetup.SudokuType.Wordoku)
-			return;
-		
 		if(!NORVITIA.gameBehavior.secondStarDisabled)
 		{
 			NORVITIA.messageBoxBehavior.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, 

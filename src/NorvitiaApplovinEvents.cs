@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class NorvitiaApplovinEvents : MonoBehaviour
 {
-	public static bool ShowingInterstitial = false;
 	public static bool CachedInterstitial = false;
 	public static bool CanShowInterstitial = false;
 
@@ -17,7 +16,6 @@ public class NorvitiaApplovinEvents : MonoBehaviour
 			AppLovin.ShowInterstitial();
 		}
 		CachedInterstitial = false;
-		ShowingInterstitial = true;
 		CanShowInterstitial = false;
 	}
 }

@@ -4,9 +4,9 @@
 using System;
 using UnityEngine;
 
-public enum AdMobAndroidAd { phone, tablet, smartBanner }
+public enum AdMobAndroidAd { smartBanner }
 
-public enum AdMobAdPlacement { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter, BottomRight }
+public enum AdMobAdPlacement { BottomCenter }
 
 public static class AdMob
 {

@@ -2,7 +2,7 @@
 // position and state and sends them to the game as the recogniser's messages.
 using UnityEngine;
 
-public enum GestureRecognitionState { Ready, Started, InProgress, Failed, Ended }
+public enum GestureRecognitionState { Started, InProgress, Ended }
 
 public abstract class Gesture
 {

@@ -1,8 +1,6 @@
 // Stand-in for Prime31's Json (handing on to System.Text.Json) and EtceteraAndroid's local
-// notifications, which are kept in a list with the ids handed out.
+// notifications: no device shows them, so each one scheduled or cancelled goes to standard error.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -47,14 +45,6 @@ namespace Prime31
 
 public static class EtceteraAndroid
 {
-	public class Notification
-	{
-		public int id;
-		public DateTime due;
-		public string title, subtitle, tickerText, extraData;
-	}
-
-	public static readonly List<Notification> Scheduled = new List<Notification>();
 	static int nextId = 1;
 
 	public static void checkForNotifications() { }
@@ -62,10 +52,10 @@ public static class EtceteraAndroid
 	public static int scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode = -1)
 	{
 		int id = requestCode >= 0 ? requestCode : nextId++;
-		Scheduled.Add(new Notification { id = id, due = DateTime.Now.AddSeconds(secondsFromNow), title = title, subtitle = subtitle, tickerText = tickerText, extraData = extraData });
+		Console.Error.WriteLine("reminder " + id + ": in " + secondsFromNow + " s: " + title + " / " + subtitle);
 		return id;
 	}
 
-	public static void cancelNotification(int notificationId) { Scheduled.RemoveAll(n => n.id == notificationId); }
-	public static void cancelAllNotifications() { Scheduled.Clear(); }
+	public static void cancelNotification(int notificationId) { Console.Error.WriteLine("reminder " + notificationId + " cancelled"); }
+	public static void cancelAllNotifications() { Console.Error.WriteLine("reminders: all cancelled"); }
 }

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
 public enum UnibillError { SERVICE_UNAVAILABLE, AMAZON_SERVICE_UNAVAILABLE, BILLING_UNAVAILABLE }
 

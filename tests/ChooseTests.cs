@@ -34,12 +34,12 @@ public class ChooseTests
 		string start = "press MenuMain ButtonPlay\npress MenuSelectMode ButtonStartGame\n";
 		string[] steps = Play.Steps(Play.Run(start + "press MessageBoxBehaviour ButtonCancel\nshow\npress MenuGameplay Button" + level1.Solution[x, y] + "\n" + level1.Tap(x, y)
 			+ "\nkey Escape\npress MenuGameplay ButtonBackToMenu\n" + start + "show\npress MessageBoxBehaviour ButtonConfirm\nshow", data));
-		Assert.Equal(Enumerable.Range(0, 9).Select(level1.GivenRow), Play.Board(steps[3]));
+		Assert.Equal(level1.Shown(), Play.Board(steps[3]));
 		Assert.Contains("Puzzle # 1 (Very easy)", steps[10]);
 		Assert.Equal(level1.Solution[x, y].ToString(), Play.Board(steps[12])[y].Substring(x, 1));
 
 		string next = Play.Run("key Escape\npress MenuGameplay ButtonBackToMenu\n" + start + "press MessageBoxBehaviour ButtonCancel\nshow", data);
-		Assert.Equal(Enumerable.Range(0, 9).Select(level2.GivenRow), Play.Board(next));
+		Assert.Equal(level2.Shown(), Play.Board(next));
 	}
 
 	[Fact]
@@ -57,7 +57,7 @@ public class ChooseTests
 		Assert.Contains("nothing named 3 on the screen", steps[10]);
 		Assert.Contains("message: An error occurred while loading the puzzle", steps[12]);
 		Puzzle level4 = Puzzle.Classic("1_9_M", 3);
-		Assert.Equal(Enumerable.Range(0, 9).Select(level4.GivenRow), Play.Board(steps[^1]));
+		Assert.Equal(level4.Shown(), Play.Board(steps[^1]));
 	}
 
 	[Fact]
@@ -74,15 +74,9 @@ public class ChooseTests
 		Assert.Contains("message: Today's challenge: / ^cFF0F" + modes[day % 10], steps[2]);
 		string[] board = Play.Board(steps[5]);
 		string file = files[day % 10];
-		if (file.StartsWith("d_9") || file.StartsWith("d_6"))
-		{
-			Puzzle today = Puzzle.Classic(file, day / 10, file.StartsWith("d_6") ? 6 : 9);
-			Assert.Equal(Enumerable.Range(0, today.Size).Select(today.GivenRow), board);
-		}
-		else
-		{
-			Assert.Equal(9, board.Length);
-		}
+		Puzzle today = file.StartsWith("d_w") ? Puzzle.Wordoku(file, day / 10) : file.StartsWith("d_k") ? Puzzle.Killer(file, day / 10)
+			: Puzzle.Classic(file, day / 10, file.StartsWith("d_6") ? 6 : 9);
+		Assert.Equal(today.Shown(), board);
 		Assert.DoesNotContain("message:", steps[8]);
 		Assert.Contains("message: You have a game in progress:", steps[14]);
 		Assert.Equal(board, Play.Board(steps[16]));

@@ -4,12 +4,11 @@ using Xunit;
 
 public class GameplayTests
 {
-	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 
 	static string Cell(string show, int x, int y) { return Play.Board(show)[y].Substring(x, 1); }
 	static string Time(string show) { return Regex.Match(show, @"\n(\d\d:\d\d)\n").Groups[1].Value; }
-	static string[] Run(string commands, string data = null) { return Play.Steps(Play.Run(Start + commands, data)); }
+	static string[] Run(string commands, string data = null) { return Play.Steps(Play.Run(Play.Start() + commands, data)); }
 
 	[Fact]
 	public void NumberFirstPlacesAndClearsAndMarksButGivenCellsRefuse()
@@ -29,7 +28,7 @@ public class GameplayTests
 	public void CellFirstSelectsACellThenTakesANumber()
 	{
 		(int x, int y) = P.FirstEmpty();
-		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleInputMethod\nkey Escape\n" + Start
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleInputMethod\nkey Escape\n" + Play.Start()
 			+ P.Tap(x, y) + "\nshow\npress MenuGameplay Button" + P.Solution[x, y] + "\nshow"));
 		string row = s[7].Split('\n').First(l => l.StartsWith("  ") && l.Contains("|"));
 		Assert.Equal(9, row.Count(c => c == '+'));
@@ -83,10 +82,10 @@ public class GameplayTests
 		(int x2, int y2) = P.FirstEmpty(1);
 		string[] s = Run("press MenuGameplay ButtonUndo\nshow\npress MenuGameplay Button" + P.Solution[x, y] + "\n" + P.Tap(x, y) + "\npress MenuGameplay Button" + P.Solution[x2, y2] + "\n"
 			+ P.Tap(x2, y2) + "\npress MenuGameplay ButtonUndo\nshow\npress MenuGameplay ButtonUndo\npress MenuGameplay ButtonUndo\nshow");
-		Assert.Equal(Enumerable.Range(0, 9).Select(P.GivenRow), Play.Board(s[4]));
+		Assert.Equal(P.Shown(), Play.Board(s[4]));
 		Assert.Equal(P.Solution[x, y].ToString(), Cell(s[10], x, y));
 		Assert.Equal(".", Cell(s[10], x2, y2));
-		Assert.Equal(Enumerable.Range(0, 9).Select(P.GivenRow), Play.Board(s[13]));
+		Assert.Equal(P.Shown(), Play.Board(s[13]));
 	}
 
 	[Fact]
@@ -94,7 +93,7 @@ public class GameplayTests
 	{
 		(int x, int y) = P.FirstEmpty();
 		int v = P.Solution[x, y];
-		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleUpdateNotes\nkey Escape\n" + Start
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleUpdateNotes\nkey Escape\n" + Play.Start()
 			+ "press MenuGameplay ButtonGameplayMenu\npress MenuGameplay ButtonFillNotesOnce\nshow\npress MenuGameplay Button" + v + "\n" + P.Tap(x, y)
 			+ "\nshow\npress MenuGameplay ButtonUndo\nshow"));
 		string notes = s[8].Split("notes: ")[1].Split('\n')[0];
@@ -124,7 +123,7 @@ public class GameplayTests
 			+ "press MessageBoxBehaviour ButtonConfirm\nshow");
 		Assert.Contains("message: Do you want to restart", s[7]);
 		Assert.Equal(P.Solution[x, y].ToString(), Cell(s[7], x, y));
-		Assert.Equal(Enumerable.Range(0, 9).Select(P.GivenRow), Play.Board(s[9]));
+		Assert.Equal(P.Shown(), Play.Board(s[9]));
 	}
 
 	[Fact]
@@ -165,7 +164,7 @@ public class GameplayTests
 	[Fact]
 	public void TheTimeIsHiddenWhenTheShowTimeOptionIsOff()
 	{
-		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleShowTime\nkey Escape\n" + Start + "wait 2\nshow"));
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleShowTime\nkey Escape\n" + Play.Start() + "wait 2\nshow"));
 		Assert.Equal(string.Empty, Time(s[^1]));
 		Assert.Equal("00:02", Time(Run("wait 2\nshow")[^1]));
 	}
@@ -180,10 +179,10 @@ public class GameplayTests
 			+ "key Escape\nkey Escape\nshow", data);
 		int won = s.ToList().FindIndex(step => step.StartsWith("show") && step.Contains("solved!"));
 		Assert.Matches(@"Puzzle 1 solved! / 'Very easy'\nTime: \d\d:\d\d\n\[Star\] \| \[Star\]", s[won]);
-		Assert.Equal(Enumerable.Range(0, 9).Select(P.GivenRow), Play.Board(s[won + 2]));
+		Assert.Equal(P.Shown(), Play.Board(s[won + 2]));
 		Puzzle level2 = Puzzle.Classic("1_9_VE", 1);
 		int next = s.ToList().FindIndex(step => step.StartsWith("press MenuGameplay ButtonWonNextLevel"));
-		Assert.Equal(Enumerable.Range(0, 9).Select(level2.GivenRow), Play.Board(s[next + 1]));
+		Assert.Equal(level2.Shown(), Play.Board(s[next + 1]));
 		Assert.Matches(@"\n1 \| \d\d:\d\d \| \[Star Small\] \| \[Star Small\]\n2 \| --:--", s[next + 7]);
 		Assert.Contains("screen: Main", s[^1]);
 	}

@@ -4,17 +4,11 @@ using Xunit;
 
 public class ModesTests
 {
-	static string StartMode(string modeButton)
-	{
-		return "press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboGameMode\npress MenuSelectMode " + modeButton
-			+ "\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
-	}
-
 	[Fact]
 	public void MiniIsPlayedWithSixNumbersToTheWin()
 	{
 		Puzzle p = Puzzle.Classic("1_6_VE", 0, 6);
-		string[] s = Play.Steps(Play.Run(StartMode("ButtonMini") + "show\n" + p.FillCommands() + "wait 2\nshow"));
+		string[] s = Play.Steps(Play.Run(Play.Start("ButtonMini") + "show\n" + p.FillCommands() + "wait 2\nshow"));
 		Assert.Contains("buttons: Button1 Button2 Button3 Button4 Button5 Button6 ButtonX", s[5]);
 		Assert.Contains("Puzzle 1 solved!", s[^1]);
 		Assert.Equal(6, Play.Board(s[^1]).Length);
@@ -25,7 +19,7 @@ public class ModesTests
 	{
 		Puzzle p = Puzzle.Wordoku("1_w9_VE", 0);
 		string word = p.Word.ToUpper();
-		string[] s = Play.Steps(Play.Run(StartMode("ButtonWordoku") + "press MenuGameplay ButtonMenu\npress MenuGameplay ButtonShowWordokuWord\nshow\n"
+		string[] s = Play.Steps(Play.Run(Play.Start("ButtonWordoku") + "press MenuGameplay ButtonMenu\npress MenuGameplay ButtonShowWordokuWord\nshow\n"
 			+ "press MessageBoxBehaviour ButtonConfirm\nshow\n" + p.FillCommands((x, y) => x == y) + "wait 2\nshow"));
 		Assert.Contains("message: Using a hint", s[7]);
 		string[] board = Play.Board(s[9]);
@@ -40,7 +34,7 @@ public class ModesTests
 		Puzzle p = Puzzle.Killer("1_k9_VE", 0);
 		List<(int x, int y)> cage = p.Cage(0, 0);
 		int sum = p.Sums[0, 0];
-		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleRemainingSum\nkey Escape\n" + StartMode("ButtonKiller")
+		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleRemainingSum\nkey Escape\n" + Play.Start("ButtonKiller")
 			+ "press MenuGameplay Button" + p.Solution[0, 0] + "\n" + p.Tap(0, 0) + "\nshow\n"
 			+ string.Concat(cage.Skip(1).Select(c => "press MenuGameplay Button9\n" + p.Tap(c.x, c.y) + "\n")) + "show\n"
 			+ "press MenuGameplay ButtonMenu\npress MenuGameplay ButtonRestart\npress MessageBoxBehaviour ButtonConfirm\n" + p.FillCommands() + "wait 2\nshow"));
@@ -58,7 +52,7 @@ public class ModesTests
 		// The solution with 1 and 2 swapped is a valid sudoku whose cage sums are wrong.
 		foreach ((int x, int y) in Enumerable.Range(0, 81).Select(i => (i % 9, i / 9)))
 			p.Solution[x, y] = p.Solution[x, y] == 1 ? 2 : p.Solution[x, y] == 2 ? 1 : p.Solution[x, y];
-		string output = Play.Run(StartMode("ButtonKiller") + p.FillCommands() + "show");
+		string output = Play.Run(Play.Start("ButtonKiller") + p.FillCommands() + "show");
 		Assert.Contains("message: All cells are filled, but some cage sums", output);
 		Assert.DoesNotContain("solved!", output);
 	}
@@ -70,7 +64,7 @@ public class ModesTests
 		List<(int x, int y)> cage = p.Cage(0, 0);
 		int v = p.Solution[0, 0];
 		List<int[]> combinations = Combinations(cage.Count, p.Sums[0, 0], 1).ToList();
-		string[] s = Play.Steps(Play.Run(StartMode("ButtonKiller") + "longpress 36 924\nshow\npress MenuGameplay Button" + v + "\n" + p.Tap(0, 0)
+		string[] s = Play.Steps(Play.Run(Play.Start("ButtonKiller") + "longpress 36 924\nshow\npress MenuGameplay Button" + v + "\n" + p.Tap(0, 0)
 			+ "\nshow\ndrag 300 460 300 100\nshow\npress CombinationWindowBehavior ButtonCloseCombinationWindow\nshow"));
 		string all = string.Join(" / ", combinations.Select(c => string.Join(",", c))) + " / ";
 		Assert.Contains("\n" + all + "\n1 | 2 | 3", s[6]);

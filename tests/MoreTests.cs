@@ -12,12 +12,6 @@ public class MoreTests
 			+ (r < from + count - 1 ? "press MenuGameplay ButtonWonNextLevel\n" : "")));
 	}
 
-	static string StartClassic(string difficultyButton)
-	{
-		return "press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode " + difficultyButton
-			+ "\npress MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
-	}
-
 	[Fact]
 	public void TheHelpScreensOpenAndReturn()
 	{
@@ -47,7 +41,7 @@ public class MoreTests
 	[Fact]
 	public void AWinAdvancesTheGoalsShowsABannerAndAddsTheReward()
 	{
-		string[] s = Play.Steps(Play.Run(StartClassic("ButtonDiffEasiest") + Puzzle.Classic("1_9_VE", 0).FillCommands() + "show\nwait 6\n"
+		string[] s = Play.Steps(Play.Run(Play.Start() + Puzzle.Classic("1_9_VE", 0).FillCommands() + "show\nwait 6\n"
 			+ "press MenuGameplay ButtonMenu\npress MenuGameplay ButtonGoals\nshow"));
 		Assert.Contains("\nSolve a puzzle\n", s[^5]);
 		Assert.Contains("Solve a puzzle | 1 | [Obtained]", s[^1]);
@@ -61,7 +55,7 @@ public class MoreTests
 	{
 		string server = Play.NewDataFolder(), data = Play.NewDataFolder();
 		File.WriteAllText(Path.Combine(server, "android_feed.txt"), "feed\n[options]\nshowrating=1;code=abc123;\n");
-		string[] first = Play.Steps(Play.Run(StartClassic("ButtonDiffEasiest") + Wins("1_9_VE", 0, 5) + "show\npress MenuGameplay ButtonWonNextLevel\n"
+		string[] first = Play.Steps(Play.Run(Play.Start() + Wins("1_9_VE", 0, 5) + "show\npress MenuGameplay ButtonWonNextLevel\n"
 			+ Wins("1_9_VE", 5, 1) + "show\npress MessageBoxBehaviour ButtonRateMaybe\nshow", data, server));
 		Assert.DoesNotContain("ButtonRateYes", first.First(x => x.StartsWith("show")));
 		Assert.Contains("message buttons: ButtonRateYes (Rate it) | ButtonRateMaybe (Maybe later) | ButtonRateNo (No, thanks)", first[^3]);
@@ -77,14 +71,14 @@ public class MoreTests
 		Assert.Contains("Puzzle 10 solved!", second[^1]);
 
 		// The options' unlock code never reaches the game: the Code button stays hidden.
-		string third = Play.Run("press MenuMain ButtonUpgrade\nshow\nkey Escape\n" + StartClassic("ButtonDiffEasiest") + Wins("1_9_VE", 0, 6) + "press MessageBoxBehaviour ButtonRateYes\nresume\nshow", null, server);
+		string third = Play.Run("press MenuMain ButtonUpgrade\nshow\nkey Escape\n" + Play.Start() + Wins("1_9_VE", 0, 6) + "press MessageBoxBehaviour ButtonRateYes\nresume\nshow", null, server);
 		Assert.DoesNotContain("ButtonCode", Play.Steps(third)[1]);
 		Assert.Contains("open url: market://details?id=", third);
 		Assert.DoesNotContain("ButtonRateYes", Play.Steps(third)[^1]);
 	}
 
 	[Fact]
-	public void NoAdvertIsServedAndTheGamesFallBacksRun()
+	public void NoAdvertIsServedTheFallBacksRunAndTheWeeklyRemindersAreSet()
 	{
 		string data = Play.NewDataFolder();
 		Play.Run("show", data);
@@ -96,5 +90,7 @@ public class MoreTests
 		Assert.Contains("ads: chartboost interstitial requested, none served", ads);
 		Assert.Contains("ads: applovin interstitial requested, none served", ads);
 		Assert.DoesNotContain("Exception", ads);
+		foreach (int days in new[] { 7, 10, 14 })
+			Assert.Matches(@"reminder \d+: in " + days * 86400 + " s: .* / New puzzles are waiting for you", ads);
 	}
 }

@@ -2,6 +2,7 @@
 // play it: the taps that reach a cell, and the commands that fill the empty cells.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 public sealed class Puzzle
@@ -86,12 +87,19 @@ public sealed class Puzzle
 		throw new InvalidOperationException("no empty cell");
 	}
 
-	/// <summary>The rows of the board as show prints them, without marks: given digits or '.'.</summary>
-	public string GivenRow(int y)
+	/// <summary>The board as show prints it before a move: the givens, as letters in Wordoku (the
+	/// word runs down the diagonal).</summary>
+	public string[] Shown()
 	{
-		StringBuilder row = new StringBuilder();
-		for (int x = 0; x < Size; x++) row.Append(Givens[x, y] == 0 ? "." : Givens[x, y].ToString());
-		return row.ToString();
+		char[] letter = ".123456789".ToCharArray();
+		for (int j = 0; j < Word.Length; j++) letter[Solution[j, j]] = char.ToUpper(Word[j]);
+		return Enumerable.Range(0, Size).Select(y => new string(Enumerable.Range(0, Size).Select(x => letter[Givens[x, y]]).ToArray())).ToArray();
+	}
+
+	/// <summary>Killer: the cages' sums as show prints them before a move.</summary>
+	public string SumsShown()
+	{
+		return "sums: " + string.Join(", ", Enumerable.Range(0, 81).Where(i => Sums[i % 9, i / 9] > 0).Select(i => "r" + (i / 9 + 1) + "c" + (i % 9 + 1) + " " + Sums[i % 9, i / 9])) + "\n";
 	}
 
 	/// <summary>Number first: each number, then every empty cell that takes it, leaving out

@@ -4,7 +4,6 @@ using Xunit;
 
 public class SaveTests
 {
-	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 
 	static string Moves()
@@ -29,7 +28,7 @@ public class SaveTests
 	public void AGameLeftOnQuitIsResumedAtTheNextStart()
 	{
 		string data = Play.NewDataFolder();
-		Play.Run(Start + Moves() + "quit", data);
+		Play.Run(Play.Start() + Moves() + "quit", data);
 		AssertResumed(Play.Run("show", data));
 	}
 
@@ -37,7 +36,7 @@ public class SaveTests
 	public void AGameLeftOnPauseIsResumedEvenIfTheAppIsThenEnded()
 	{
 		string data = Play.NewDataFolder();
-		Play.Run(Start + Moves() + "pause", data, killed: true);
+		Play.Run(Play.Start() + Moves() + "pause", data, killed: true);
 		AssertResumed(Play.Run("show", data));
 	}
 
@@ -45,7 +44,7 @@ public class SaveTests
 	public void AfterAWinThereIsNothingToResumeAndTheResultIsKept()
 	{
 		string data = Play.NewDataFolder();
-		Play.Run(Start + P.FillCommands() + "wait 2", data);
+		Play.Run(Play.Start() + P.FillCommands() + "wait 2", data);
 		string[] s = Play.Steps(Play.Run("show\npress MenuMain ButtonPlay\npress MenuSelectMode ButtonSeeAllPuzzles\nclick PackA\nshow", data));
 		Assert.Contains("screen: Main", s[0]);
 		Assert.Matches(@"\n1 \| \d\d:\d\d \| \[Star Small\] \| \[Star Small\]\n", s[4]);
@@ -56,12 +55,12 @@ public class SaveTests
 	{
 		string data = Play.NewDataFolder();
 		Puzzle killer = Puzzle.Killer("1_k9_VE", 0);
-		Play.Run("press MenuMain ButtonPlay\npress MenuSelectMode ButtonComboGameMode\npress MenuSelectMode ButtonKiller\npress MenuSelectMode ButtonStartGame\n"
-			+ "press MessageBoxBehaviour ButtonCancel\npress MenuGameplay Button" + killer.Solution[0, 0] + "\n" + killer.Tap(0, 0) + "\nquit", data);
+		Play.Run(Play.Start("ButtonKiller") + "press MenuGameplay Button" + killer.Solution[0, 0] + "\n" + killer.Tap(0, 0) + "\nquit", data);
 		string[] s = Play.Steps(Play.Run("press MenuGameplay ButtonMenu\npress MenuGameplay ButtonBackToMenu\npress MenuMain ButtonPlay\nshow\n"
 			+ "press MenuSelectMode ButtonStartGame\nshow\npress MessageBoxBehaviour ButtonConfirm\nshow", data));
 		Assert.Contains("\nKiller\nVery easy\n", s[3]);
 		Assert.Contains("message: You have a game in progress: / ^cFF0FPuzzle # 1 (Very easy)", s[5]);
 		Assert.Equal(killer.Solution[0, 0].ToString(), Play.Board(s[7])[0].Substring(0, 1));
+		Assert.Contains(killer.SumsShown(), s[7]);
 	}
 }

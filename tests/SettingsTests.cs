@@ -3,7 +3,6 @@ using Xunit;
 
 public class SettingsTests
 {
-	const string Start = Play.StartClassic;
 	static readonly Puzzle P = Puzzle.Classic("1_9_VE", 0);
 	static readonly string[] Options = { "toggleCompleteSet", "toggleDoubleNumbers", "toggleShowTime", "toggleRemainingSum", "toggleFillNotesStart",
 		"toggleInputMethod", "toggleUpdateNotes", "toggleMarkNumberButton" };
@@ -30,7 +29,7 @@ public class SettingsTests
 		(int x, int y) = P.FirstEmpty();
 		int wrong = P.Solution[x, y] % 9 + 1;
 		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleInvalidNumbers\nshow\npress MessageBoxBehaviour ButtonCancel\nshow\n"
-			+ "toggle MenuSettings toggleInvalidNumbers\npress MessageBoxBehaviour ButtonConfirm\nkey Escape\n" + Start
+			+ "toggle MenuSettings toggleInvalidNumbers\npress MessageBoxBehaviour ButtonConfirm\nkey Escape\n" + Play.Start()
 			+ "press MenuGameplay Button" + wrong + "\n" + P.Tap(x, y) + "\nshow"));
 		Assert.Contains("message: Showing wrong numbers", s[2]);
 		Assert.Contains("toggleInvalidNumbers off", s[2]);
@@ -43,7 +42,7 @@ public class SettingsTests
 	{
 		(int x, int y) = P.FirstEmpty();
 		int twice = Enumerable.Range(1, 9).First(n => Enumerable.Range(0, 9).Any(c => P.Givens[c, y] == n));
-		string place = Start + "press MenuGameplay Button" + twice + "\n" + P.Tap(x, y) + "\nshow";
+		string place = Play.Start() + "press MenuGameplay Button" + twice + "\n" + P.Tap(x, y) + "\nshow";
 		Assert.Equal(2, Play.Run(place).Split("board:\n")[1].Split('\n')[y + y / 3].Count(c => c == '!'));
 		Assert.DoesNotContain("!", Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleDoubleNumbers\nkey Escape\n" + place).Split("board:")[1].Split("1 | 2")[0]);
 	}
@@ -54,7 +53,7 @@ public class SettingsTests
 		(int x, int y) = P.FirstEmpty();
 		int v = P.Solution[x, y];
 		string[] s = Play.Steps(Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleFillNotesStart\ntoggle MenuSettings toggleUpdateNotes\nkey Escape\n"
-			+ Start + "show\npress MenuGameplay Button" + v + "\n" + P.Tap(x, y) + "\nshow"));
+			+ Play.Start() + "show\npress MenuGameplay Button" + v + "\n" + P.Tap(x, y) + "\nshow"));
 		string notes = s[7].Split("notes: ")[1].Split('\n')[0];
 		Assert.Contains("r" + (y + 1) + "c" + (x + 1) + " ", notes);
 		string[] afterward = s[10].Split("notes: ")[1].Split('\n')[0].Split(", ");
@@ -68,7 +67,7 @@ public class SettingsTests
 	{
 		int n = Enumerable.Range(1, 9).OrderByDescending(k => Enumerable.Range(0, 81).Count(i => P.Givens[i % 9, i / 9] == k)).First();
 		string fill = string.Concat(Enumerable.Range(0, 81).Where(i => P.Givens[i % 9, i / 9] == 0 && P.Solution[i % 9, i / 9] == n).Select(i => P.Tap(i % 9, i / 9) + "\n"));
-		string play = Start + "press MenuGameplay Button" + n + "\n" + fill + "press MenuGameplay Button" + n + "\nshow";
+		string play = Play.Start() + "press MenuGameplay Button" + n + "\n" + fill + "press MenuGameplay Button" + n + "\nshow";
 		Assert.Contains("Button" + n + "(green)", Play.Run(play));
 		Assert.DoesNotContain("(green)", Play.Run("press MenuMain ButtonSettings\ntoggle MenuSettings toggleMarkNumberButton\nkey Escape\n" + play));
 	}

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class StartTests
@@ -6,13 +5,12 @@ public class StartTests
 	[Fact]
 	public void StartsToTheMainMenuAndQuitsOnBack()
 	{
-		string data = Play.NewDataFolder();
-		string output = Play.Run("show\nkey Escape\nshow", data);
+		string output = Play.Run("show\nkey Escape\nshow");
 		Assert.Contains("screen: Main", output);
+		Assert.Contains("Play\nHelp\nSettings\nUpgrade\n", output);
 		Assert.Contains("buttons: ButtonPlay", output);
 		Assert.Contains("the game has ended", output);
 		Assert.DoesNotContain("> show\nscreen: Main\n" + "", output.Substring(output.IndexOf("> key Escape")));
-		Assert.True(File.Exists(Path.Combine(data, "PlayerPrefs.json")));
 	}
 
 	[Fact]

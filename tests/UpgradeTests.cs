@@ -54,6 +54,6 @@ public class UpgradeTests
 		Assert.EndsWith("tiles: PackA PackB PackC PackD PackE PackF PackG PackH PackI PackJ PackK PackL PackM PackN PackO PackP PackQ PackR", s[3]);
 		// Pack J's first level is the first record of the second set's file.
 		Puzzle level = Puzzle.Classic("2_9_VE", 0);
-		Assert.Equal(Enumerable.Range(0, 9).Select(level.GivenRow), Play.Board(s[8]));
+		Assert.Equal(level.Shown(), Play.Board(s[8]));
 	}
 }

@@ -215,7 +215,6 @@ namespace UnityEngine
 					GameObject copy = new GameObject(src == original ? src.name + "(Clone)" : src.name);
 					copy.activeFlag = src.activeFlag;
 					copy.layer = src.layer;
-					copy.tag = src.tag;
 					map[src] = copy;
 					map[src.transform] = copy.transform;
 					copies.Add(copy);

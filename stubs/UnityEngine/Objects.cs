@@ -54,7 +54,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		internal bool keepOnLoad;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -123,7 +122,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return gameObjectRef; } }
 		public Transform transform { get { return gameObjectRef.transform; } }
 		public override string name { get { return gameObjectRef.name; } set { gameObjectRef.name = value; } }
-		public string tag { get { return gameObjectRef.tag; } }
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }

@@ -13,21 +13,19 @@ using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271, Menu = 319 }
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum KeyCode { Return = 13, Escape = 27, KeypadEnter = 271, Menu = 319 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, Unknown
+		Chinese, Danish, Dutch, English, Finnish, French, German, Italian, Japanese,
+		Korean, Norwegian, Portuguese, Russian, Spanish, Swedish, Unknown
 	}
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerRight }
 	public enum TextureFormat { ARGB32 = 5 }
 	public enum TouchScreenKeyboardType { Default }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Desktop }
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
@@ -242,11 +240,10 @@ namespace UnityEngine
 		public string text { get; set; }
 		public bool done { get; private set; }
 		public bool wasCanceled { get; private set; }
-		public string prompt { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
 		{
-			Current = new TouchScreenKeyboard { text = text, prompt = textPlaceholder };
+			Current = new TouchScreenKeyboard { text = text };
 			return Current;
 		}
 
@@ -347,7 +344,7 @@ namespace UnityEngine
 namespace UnityEngine.Cloud.Analytics
 {
 	// Stand-in for the analytics service: events are written to standard error.
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
+	public enum AnalyticsResult { Ok }
 
 	public static class UnityAnalytics
 	{

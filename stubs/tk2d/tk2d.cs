@@ -103,7 +103,7 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dCameraResolutionOverride
 {
-	public enum AutoScaleMode { None, FitWidth, FitHeight, FitVisible, StretchToFit, ClosestMultipleOfTwo, PixelPerfect, Fill }
+	public enum AutoScaleMode { None, FitWidth, PixelPerfect }
 	public AutoScaleMode autoScaleMode = AutoScaleMode.None;
 	public float scale = 1f;
 }
@@ -112,7 +112,6 @@ public class tk2dCamera : MonoBehaviour
 {
 	static tk2dCamera instance;
 	public tk2dCameraResolutionOverride[] resolutionOverride = new tk2dCameraResolutionOverride[] { new tk2dCameraResolutionOverride() };
-	public int nativeResolutionWidth = 640, nativeResolutionHeight = 960;
 
 	public static tk2dCamera Instance
 	{
@@ -133,8 +132,7 @@ public class tk2dCamera : MonoBehaviour
 		get
 		{
 			Camera cam = ScreenCamera;
-			float w = cam == null ? nativeResolutionWidth : cam.pixelWidth * cam.unitsPerPixel;
-			float h = cam == null ? nativeResolutionHeight : cam.pixelHeight * cam.unitsPerPixel;
+			float w = cam.pixelWidth * cam.unitsPerPixel, h = cam.pixelHeight * cam.unitsPerPixel;
 			return new Rect(-w / 2f, -h / 2f, w, h);
 		}
 	}
@@ -147,24 +145,15 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action<tk2dUIItem> OnClickUIItem;
 
 	public GameObject sendMessageTarget;
-	public string SendMessageOnDownMethodName = string.Empty;
-	public string SendMessageOnReleaseMethodName = string.Empty;
 	public string SendMessageOnClickMethodName = string.Empty;
 
 	/// <summary>For the host: a finger goes down on the item, comes up and clicks it.</summary>
 	public void Press()
 	{
 		OnDownUIItem?.Invoke(this);
-		Message(SendMessageOnDownMethodName);
 		OnReleaseUIItem?.Invoke(this);
-		Message(SendMessageOnReleaseMethodName);
 		OnClickUIItem?.Invoke(this);
-		Message(SendMessageOnClickMethodName);
-	}
-
-	void Message(string method)
-	{
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(method)) sendMessageTarget.transform.SendMessage(method);
+		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName)) sendMessageTarget.transform.SendMessage(SendMessageOnClickMethodName);
 	}
 }
 
@@ -172,19 +161,7 @@ public class tk2dUIToggleButton : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
 	public string SendMessageOnToggleMethodName = string.Empty;
-	public GameObject onStateGO, offStateGO;
-	bool isOn;
-
-	public bool IsOn
-	{
-		get { return isOn; }
-		set
-		{
-			isOn = value;
-			if (onStateGO != null) onStateGO.SetActive(isOn);
-			if (offStateGO != null) offStateGO.SetActive(!isOn);
-		}
-	}
+	public bool IsOn { get; set; }
 
 	/// <summary>For the host: a tap flips the toggle, then it sends its message.</summary>
 	public void Toggle()
