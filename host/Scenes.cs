@@ -119,7 +119,22 @@ namespace Host
 				"flag-russian", "flag-japanese", "flag-china", "flag-dutch", "flag-korean");
 			tk2dSpriteCollectionData ui = Collection(adminObject.transform, "UI Sprites", "Check", "Star", "Star Off", "Obtained", "Notes", "Background");
 			admin.spriteFadeFromBlack = Sprite<tk2dTiledSprite>(adminObject.transform, "Fade From Black", 0, 0);
-			admin.transNorvitiaBanner = Node("House Banner", adminObject.transform, 0, -430, false).transform;
+			// The game's own promotions from its feed. Each component sits on an active object, so
+			// that it can fetch its image, above what the game shows or hides: the interstitial's
+			// panel (parked until shown) and the house banner.
+			NorvitiaAdInterstitial promo = Node("House Interstitial", adminObject.transform).AddComponent<NorvitiaAdInterstitial>();
+			admin.norvitiaInterstitial = promo;
+			promo.MaterialInterstitialAd = new Material();
+			admin.transNorvitiaInterstitial = Node("Panel", promo.transform, 5000, 5000, false).transform;
+			promo.SpriteBlackBackground = Sprite<tk2dSlicedSprite>(admin.transNorvitiaInterstitial, "Black Back", 0, 0, false);
+			promo.TransformWindow = Node("Window", admin.transNorvitiaInterstitial).transform;
+			promo.LabelMessage = Text(promo.TransformWindow, "Message", 0, 100);
+			Button(promo.TransformWindow, "Yes", -200, -100, promo, "ButtonInterstitialYes", "YES");
+			Button(promo.TransformWindow, "Maybe Later", 0, -100, promo, "ButtonInterstitialMaybeLater", "BTN LATER");
+			Button(promo.TransformWindow, "No", 200, -100, promo, "ButtonInterstitialNo", "NO");
+			admin.norvitiaBanner = Node("House Banner", adminObject.transform, 0, -430).AddComponent<NorvitiaAdBanner>();
+			admin.norvitiaBanner.MaterialBannerAd = new Material();
+			admin.transNorvitiaBanner = Node("Banner", admin.norvitiaBanner.transform, 0, 0, false).transform;
 			GameObject platform = Asset("Platform Google Play");
 			platform.AddComponent<PlatformGooglePlayBehavior>();
 			admin.prefabPlatformGooglePlay = platform.transform;

@@ -51,10 +51,14 @@ public class MoreTests
 	}
 
 	[Fact]
-	public void TheRatePromptFollowsTheOnlineOptionsAndItsAnswers()
+	public void TheRatePromptAndTheFeedsPromotionFollowTheOnlineOptionsAndTheAnswers()
 	{
-		string server = Play.NewDataFolder(), data = Play.NewDataFolder();
-		File.WriteAllText(Path.Combine(server, "android_feed.txt"), "feed\n[options]\nshowrating=1;code=abc123;\n");
+		string server = Play.NewDataFolder(), data = Play.NewDataFolder(), feed = Path.Combine(server, "android_feed.txt");
+		string promo = "[interstitial]\npromo1\nhttp://promo.example/game\nhttp://promo.example/img/promo1.png\nA new puzzle game is out!\n";
+		File.WriteAllText(feed, "feed\n[options]\nshowrating=1;code=abc123;\n" + promo
+			+ "[banner]\nbanner1\nhttp://promo.example/app\nhttp://promo.example/img/banner1.png\n");
+		File.WriteAllText(Path.Combine(server, "promo1.png"), "image");
+		File.WriteAllText(Path.Combine(server, "banner1.png"), "image");
 		string[] first = Play.Steps(Play.Run(Play.Start() + Wins("1_9_VE", 0, 5) + "show\npress MenuGameplay ButtonWonNextLevel\n"
 			+ Wins("1_9_VE", 5, 1) + "show\npress MessageBoxBehaviour ButtonRateMaybe\nshow", data, server));
 		Assert.DoesNotContain("ButtonRateYes", first.First(x => x.StartsWith("show")));
@@ -75,6 +79,23 @@ public class MoreTests
 		Assert.DoesNotContain("ButtonCode", Play.Steps(third)[1]);
 		Assert.Contains("open url: market://details?id=", third);
 		Assert.DoesNotContain("ButtonRateYes", Play.Steps(third)[^1]);
+
+		// More than seven puzzles solved: the feed's sixth read offers its promotion and fetches the
+		// banner's image. Maybe later offers it again at the next read (its image now from the
+		// cache), Yes opens its link, and a promotion answered Yes or No is not offered again.
+		for (int read = 2; read <= 5; read++) Assert.DoesNotContain("Interstitial", Play.Run("show", data, server));
+		string[] sixth = Play.Steps(Play.Run("show\npress NorvitiaAdInterstitial ButtonInterstitialMaybeLater\nshow", data, server));
+		Assert.Contains("\nA new puzzle game is out!\n", sixth[0]);
+		Assert.Contains("ButtonInterstitialYes ButtonInterstitialMaybeLater ButtonInterstitialNo", sixth[0]);
+		Assert.DoesNotContain("Interstitial", sixth[2]);
+		Assert.True(File.Exists(Path.Combine(data, "banner1.png")));
+		File.Delete(Path.Combine(server, "promo1.png"));
+		Assert.Contains("open url: http://promo.example/game", Play.Run("press NorvitiaAdInterstitial ButtonInterstitialYes", data, server));
+		Assert.DoesNotContain("Interstitial", Play.Run("show", data, server));
+		File.WriteAllText(feed, "feed\n" + promo.Replace("promo1", "promo2"));
+		File.WriteAllText(Path.Combine(server, "promo2.png"), "image");
+		Assert.Contains("ButtonInterstitialNo", Play.Run("show\npress NorvitiaAdInterstitial ButtonInterstitialNo", data, server));
+		Assert.DoesNotContain("Interstitial", Play.Run("show", data, server));
 	}
 
 	[Fact]
