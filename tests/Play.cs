@@ -9,12 +9,11 @@ using System.Text;
 
 public static class Play
 {
-	/// <summary>From the main menu into a puzzle of the mode and difficulty chosen here (or kept, when
-	/// null), declining the quick help.</summary>
-	public static string Start(string modeButton = null, string difficultyButton = null)
+	/// <summary>From the main menu into a puzzle of the mode chosen here (or kept, when null),
+	/// declining the quick help.</summary>
+	public static string Start(string modeButton = null)
 	{
 		return "press MenuMain ButtonPlay\n" + (modeButton == null ? "" : "press MenuSelectMode ButtonComboGameMode\npress MenuSelectMode " + modeButton + "\n")
-			+ (difficultyButton == null ? "" : "press MenuSelectMode ButtonComboDifficulty\npress MenuSelectMode " + difficultyButton + "\n")
 			+ "press MenuSelectMode ButtonStartGame\npress MessageBoxBehaviour ButtonCancel\n";
 	}
 

@@ -2,8 +2,8 @@
 // PlayerPrefs (one JSON file in persistentDataPath), Resources (text assets beside the build),
 // Debug (standard error), WWW (the game's server stand-in is a folder the host names, else no
 // server answers; the server that hands out unlock codes is not rebuilt and always refuses: no
-// answer carries the options' code item), the on-screen keyboard, the camera, colliders and raycasts, and the plain
-// device, Android and rendering types.
+// answer carries the options' code item), the on-screen keyboard, the camera, colliders and
+// raycasts, and the plain device, Android and rendering types.
 using System;
 using System.Collections.Generic;
 using System.IO;

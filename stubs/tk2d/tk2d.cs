@@ -153,7 +153,13 @@ public class tk2dUIItem : MonoBehaviour
 		OnDownUIItem?.Invoke(this);
 		OnReleaseUIItem?.Invoke(this);
 		OnClickUIItem?.Invoke(this);
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName)) sendMessageTarget.transform.SendMessage(SendMessageOnClickMethodName);
+		Send(sendMessageTarget, SendMessageOnClickMethodName);
+	}
+
+	/// <summary>The UI items' message to the target set in the scene, when it names a method.</summary>
+	internal static void Send(GameObject target, string method)
+	{
+		if (target != null && !string.IsNullOrEmpty(method)) target.transform.SendMessage(method);
 	}
 }
 
@@ -167,7 +173,7 @@ public class tk2dUIToggleButton : MonoBehaviour
 	public void Toggle()
 	{
 		IsOn = !IsOn;
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName)) sendMessageTarget.transform.SendMessage(SendMessageOnToggleMethodName);
+		tk2dUIItem.Send(sendMessageTarget, SendMessageOnToggleMethodName);
 	}
 }
 
@@ -230,7 +236,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			scrollValue = v;
 			Transform content = contentContainer.transform;
 			content.localPosition = new Vector3(content.localPosition.x, v * Math.Max(0, ContentLength - VisibleAreaLength), content.localPosition.z);
-			if (SendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName)) SendMessageTarget.transform.SendMessage(SendMessageOnScrollMethodName);
+			tk2dUIItem.Send(SendMessageTarget, SendMessageOnScrollMethodName);
 		}
 	}
 }
