@@ -181,9 +181,18 @@ namespace Norvitia
 
 			if(roundUp)
 			{
-				if(second>0 || seconds%60>0)
+				if(seconds%1>0)
 				{
 					second++;
+					if(second==60)
+					{
+						second = 0;
+						minute++;
+						if(minute%60==0)
+						{
+							hour++;
+						}
+					}
 				}
 			}
 
@@ -197,6 +206,7 @@ namespace Norvitia
 			if(includeHours)
 			{
 				strHour = hour + ":";
+				minute = minute%60;
 			}
 			
 			if(includeMilliseconds==true)

@@ -290,13 +290,13 @@ namespace Norvitia
 		public static bool HasBelowIos5() {
 			string os = SystemInfo.operatingSystem;
 
-			return os.Contains("iPhone OS 1") || os.Contains("iPhone OS 2") || os.Contains("iPhone OS 3") || os.Contains("iPhone OS 4");
+			return os.Contains("iPhone OS 1.") || os.Contains("iPhone OS 2") || os.Contains("iPhone OS 3") || os.Contains("iPhone OS 4");
 		}
 
 		public static bool HasBelowIos6() {
 			string os = SystemInfo.operatingSystem;
 
-			return os.Contains("iPhone OS 1") || os.Contains("iPhone OS 2") || os.Contains("iPhone OS 3") || os.Contains("iPhone OS 4") || os.Contains("iPhone OS 5");
+			return os.Contains("iPhone OS 1.") || os.Contains("iPhone OS 2") || os.Contains("iPhone OS 3") || os.Contains("iPhone OS 4") || os.Contains("iPhone OS 5");
 		}
 
 		public static bool IsPortalBuild() {
