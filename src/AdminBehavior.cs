@@ -208,11 +208,12 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 		EtceteraAndroid.checkForNotifications();
 		
 		DateTime now = DateTime.Now;		
+		DateTime start = now;
 		if (now.Hour < 10 || now.Hour > 22) now = new DateTime(DateTime.Now.Year,DateTime.Now.Month, DateTime.Now.Day, 11, 0, 0, DateTime.Now.Kind);
 		
-		TimeSpan offset7 = now.AddDays(7).Subtract (now);
-		TimeSpan offset10 = now.AddDays (10).Subtract (now);
-		TimeSpan offset14 = now.AddDays (14).Subtract (now);
+		TimeSpan offset7 = now.AddDays(7).Subtract (start);
+		TimeSpan offset10 = now.AddDays (10).Subtract (start);
+		TimeSpan offset14 = now.AddDays (14).Subtract (start);
 		
 		if (Globals.savegame.androidWeeklyNotificationId != -1) EtceteraAndroid.cancelNotification (Globals.savegame.androidWeeklyNotificationId);		
 		if (Globals.savegame.androidWeeklyNotificationId10 != -1) EtceteraAndroid.cancelNotification(Globals.savegame.androidWeeklyNotificationId10);

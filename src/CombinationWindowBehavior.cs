@@ -61,7 +61,7 @@ public class CombinationWindowBehavior : NorvitiaMonoBehaviour
     public bool IsOutsideScreen(Vector3 modifyPosition)
     {
         Vector3 newPos;
-        newPos = spriteBackground.transK.localPosition += modifyPosition;
+        newPos = spriteBackground.transK.localPosition + modifyPosition;
 
         if (newPos.x < (-Globals.norvitiaPlatform.ScreenExtendsWidth / 2.0f))
         {

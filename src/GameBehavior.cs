@@ -3288,7 +3288,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
                             currentKiller.cages[cageId].sumObject.textSum.color = ColorKillerSum;
                             currentKiller.cages[cageId].sumObject.textSum.text = currentKiller.cages[cageId].sum.ToString();                            
                         }
-                        textMarkupCells[x, y].Commit();
+                        currentKiller.cages[cageId].sumObject.textSum.Commit();
                     }
                 }
             }
@@ -3323,12 +3323,6 @@ public class GameBehavior : NorvitiaMonoBehaviour
         
         // Move current played level foward
         IncreaseCurrentPlayedLevel();
-        if (this.CurrentPlayedLevel == 0)
-        {
-            puzzleSetup.packNo = 1;
-            puzzleSetup.levelNo = 0;
-            puzzleSetup.levelSet = 0;
-        }
 
         // Score
         int scoreAddition = 0;
@@ -3493,12 +3487,13 @@ public class GameBehavior : NorvitiaMonoBehaviour
             }
 
             DateTime nextDay = DateTime.Now;
+            DateTime now = nextDay;
             if (nextDay.Hour < 10 || nextDay.Hour > 22)
             {
                 nextDay = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 11, 0, 0, DateTime.Now.Kind);
             }
 
-            TimeSpan diff = nextDay.AddHours(48).Subtract(nextDay);
+            TimeSpan diff = nextDay.AddHours(48).Subtract(now);
 
             if (Globals.savegame.androidDailyNotificationId != -1)
             {
@@ -3516,6 +3511,14 @@ public class GameBehavior : NorvitiaMonoBehaviour
         }
 
         Globals.norvitiaPlatform.ReportTotalStarsToGameservice();
+
+        // Back to the first puzzle only once the solved one has its stars and time
+        if (this.CurrentPlayedLevel == 0)
+        {
+            puzzleSetup.packNo = 1;
+            puzzleSetup.levelNo = 0;
+            puzzleSetup.levelSet = 0;
+        }
     }
 
     public string GetWordokuWord()

@@ -84,7 +84,7 @@ public class GuiAnchor : MonoBehaviour
 	public bool tk2dTextMeshUseWordWrap;
 	public float tk2dTextMeshWordWrapSubtract;
 	/// <summary>
-	/// Upper limit for the word wrap width.
+	/// Upper limit for the word wrap width; 0 sets no limit.
 	/// </summary>
 	public float tk2dTextMeshMaxWordWrap;
 	public bool tk2dTextMeshUseScale;
@@ -92,6 +92,10 @@ public class GuiAnchor : MonoBehaviour
 	/// Widest the text may be before it is scaled down; 0 or -1 turns scaling off.
 	/// </summary>
 	public float tk2dTextMeshMaxWordSize;
+	/// <summary>
+	/// The text-size shift the last Setup added to the position; the next Setup takes it back first.
+	/// </summary>
+	private Vector3 tk2dTextMeshShift = Vector3.zero;
 	
 	/// <summary>
 	/// Registration only happens if the text mesh is already assigned when Awake runs.
@@ -129,6 +133,9 @@ public class GuiAnchor : MonoBehaviour
 		}
 		if (tk2dCamera == null) {
 			tk2dCamera = global::tk2dCamera.Instance;
+		}
+		if (trans != null) {
+			trans.localPosition -= tk2dTextMeshShift;
 		}
 		UpdateTransform ();
 		UpdateDimensions ();
@@ -245,13 +252,12 @@ public class GuiAnchor : MonoBehaviour
 			Vector3 newLocalPosition = trans.localPosition;
 			UpdateTransform();
 			// Example: text 200 wide with percentage x -0.5 moves the object 100 units left.
-			newLocalPosition.x += (int)(meshBoundsSize.x * tk2dTextMeshPercentageDimensions.x);
-			newLocalPosition.y += (int)(meshBoundsSize.y * tk2dTextMeshPercentageDimensions.y);
-			trans.localPosition = newLocalPosition;
+			tk2dTextMeshShift = new Vector3((int)(meshBoundsSize.x * tk2dTextMeshPercentageDimensions.x), (int)(meshBoundsSize.y * tk2dTextMeshPercentageDimensions.y), 0);
+			trans.localPosition = newLocalPosition + tk2dTextMeshShift;
 			if (tk2dTextMeshUseWordWrap) {
 				// Example: width 640 minus 40 gives 600, then the cap of 500 lowers it to 500.
 				float wordWrapWidth = tk2dCamera.ScreenExtents.width - tk2dTextMeshWordWrapSubtract;
-				if (wordWrapWidth > tk2dTextMeshMaxWordWrap) wordWrapWidth = tk2dTextMeshMaxWordWrap;
+				if (tk2dTextMeshMaxWordWrap > 0 && wordWrapWidth > tk2dTextMeshMaxWordWrap) wordWrapWidth = tk2dTextMeshMaxWordWrap;
 				tk2dTextMesh.wordWrapWidth = (int)wordWrapWidth;
 				// Commit applies the new wrap width to the mesh.
 				tk2dTextMesh.Commit();

@@ -199,7 +199,7 @@ public class HelperBoardStretch : MonoBehaviour {
 					
 					go.localPosition = Vector3.zero;
 					go.localPosition = new Vector3((int)Mathf.RoundToInt(x * cellPixelSize)-1, (int)Mathf.RoundToInt(-y * cellPixelSize),
-						transKillerBackground.localPosition.x - 0.1f);
+						transKillerBackground.localPosition.z - 0.1f);
 									
 					float tileScale = cellPixelSize / 32;
 					

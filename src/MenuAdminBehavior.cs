@@ -95,10 +95,10 @@ public class MenuAdminBehavior : NorvitiaMonoBehaviour
 		Gameplay.localPosition = new Vector3(-5000, 0, Gameplay.localPosition.z);
 		Gameplay.gameObject.SetActive(true);
 		
-		Settings.localPosition = new Vector3(-5000, 0, Gameplay.localPosition.z);
+		Settings.localPosition = new Vector3(-5000, 0, Settings.localPosition.z);
 		Settings.gameObject.SetActive(true);
 		
-		HelpSelectMode.localPosition = new Vector3(-5000, 0, Gameplay.localPosition.z);
+		HelpSelectMode.localPosition = new Vector3(-5000, 0, HelpSelectMode.localPosition.z);
 		HelpSelectMode.gameObject.SetActive(true);
 				
 		StartCoroutine(Norvitia.Globals.adminBehavior.DelayedCoroutine(() => 
@@ -116,10 +116,10 @@ public class MenuAdminBehavior : NorvitiaMonoBehaviour
 			Gameplay.localPosition = new Vector3(0, 0, Gameplay.localPosition.z);
 			Gameplay.gameObject.SetActive(false);
 			
-			Settings.localPosition = new Vector3(0, 0, Gameplay.localPosition.z);
+			Settings.localPosition = new Vector3(0, 0, Settings.localPosition.z);
 			Settings.gameObject.SetActive(false);
 			
-			HelpSelectMode.localPosition = new Vector3(0, 0, Gameplay.localPosition.z);
+			HelpSelectMode.localPosition = new Vector3(0, 0, HelpSelectMode.localPosition.z);
 			HelpSelectMode.gameObject.SetActive(false);
 			
 		}, AdminBehavior.DelayedActionType.OneFrame));
@@ -195,7 +195,7 @@ public class MenuAdminBehavior : NorvitiaMonoBehaviour
 			case MenuType.Connect: transitionFrom = Connect; currentMenuFromBehavior = Norvitia.Globals.menuConnect; break;
 			case MenuType.Credits: transitionFrom = Credits; currentMenuFromBehavior = Norvitia.Globals.menuCredits; break;
             case MenuType.Upgrade: transitionFrom = Upgrade; currentMenuFromBehavior = Norvitia.Globals.menuUpgrade; break;
-			case MenuType.None: break;
+			case MenuType.None: transitionFrom = null; break;
 			default: Norvitia.Globals.Log("StartTransition: Invalid from transition: " + from); break;
 		}
         

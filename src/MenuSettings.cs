@@ -43,6 +43,8 @@ public class MenuSettings : MenuBaseBehavior
 	/// without asking again while this instance lives.
 	/// </summary>
 	private bool askedChangeLanguage = false;
+	// The button that asked the question; the confirmed reply moves the language that way.
+	private bool askedPrevLanguage = false;
 
 	/// <summary>
 	/// SetLanguageFlag may run before Start has filled the sprite ids, so it uses this flag to look
@@ -232,6 +234,7 @@ public class MenuSettings : MenuBaseBehavior
 		// language.
 		if (!this.askedChangeLanguage)
 		{
+			this.askedPrevLanguage = true;
 			Norvitia.Globals.messageBoxBehavior.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Norvitia.Globals.textManager.GetText("CHANGE LANGUAGE", string.Empty), Norvitia.Globals.textManager.GetText("Yes", string.Empty), Norvitia.Globals.textManager.GetText("No", string.Empty), new Action<MessageBoxBehaviour.MSGBOX_RESULT>(this.MessageBoxChangeLanguageReply), null, false);
 		}
 		else
@@ -244,6 +247,7 @@ public class MenuSettings : MenuBaseBehavior
 	{
 		if (!this.askedChangeLanguage)
 		{
+			this.askedPrevLanguage = false;
 			Norvitia.Globals.messageBoxBehavior.Show(MessageBoxBehaviour.MSGBOX_TYPE.YES_NO, Norvitia.Globals.textManager.GetText("CHANGE LANGUAGE", string.Empty), Norvitia.Globals.textManager.GetText("Yes", string.Empty), Norvitia.Globals.textManager.GetText("No", string.Empty), new Action<MessageBoxBehaviour.MSGBOX_RESULT>(this.MessageBoxChangeLanguageReply), null, false);
 		}
 		else
@@ -259,7 +263,14 @@ public class MenuSettings : MenuBaseBehavior
 		if (result == MessageBoxBehaviour.MSGBOX_RESULT.CONFIRM)
 		{
 			this.askedChangeLanguage = true;
-			this.NextLanguage();
+			if (this.askedPrevLanguage)
+			{
+				this.PrevLanguage();
+			}
+			else
+			{
+				this.NextLanguage();
+			}
 		}
 	}
 

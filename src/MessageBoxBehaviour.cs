@@ -63,6 +63,11 @@ public class MessageBoxBehaviour : MonoBehaviour
 	/// leave the box open.
 	/// </summary>
 	private bool stayOpen = false;
+	/// <summary>
+	/// The shrink and the fade of the last Hide; a Show while they run stops them.
+	/// </summary>
+	private GoTween hideTween = null;
+	private GoTween hideBackTween = null;
 	
 	public void Show(MSGBOX_TYPE theType, string message = "", string buttonOKConfirm = "", string buttonCancel = "", System.Action<MSGBOX_RESULT> doOnComplete = null, System.Action onClickedOutsideButtons = null, bool dontCloseOnClick = false)
 	{
@@ -70,6 +75,12 @@ public class MessageBoxBehaviour : MonoBehaviour
 		OnComplete = doOnComplete;
 		OnClickedOusideButtons = onClickedOutsideButtons;
 		stayOpen = dontCloseOnClick;
+		bool isClosing = hideTween != null && hideTween.state == GoTweenState.Running;
+		if (isClosing)
+		{
+			hideTween.destroy();
+			hideBackTween.destroy();
+		}
 		
 		textMessage.text = message;
 		textMessage.Commit();
@@ -162,7 +173,10 @@ public class MessageBoxBehaviour : MonoBehaviour
 			TextInput.isName = true;
 			TextInput.Text = string.Empty;
 			
-			GoRate.SetActive(false);
+			if (GoRate != null)
+			{
+				GoRate.SetActive(false);
+			}
 			GoButtonConfirm.SetActive(true);
 			GoButtonCancel.SetActive(true);
 			GoButtonOK.SetActive(false);
@@ -191,9 +205,9 @@ public class MessageBoxBehaviour : MonoBehaviour
 			break;
 		}
 		
-		// Only a closed box animates in, so calling Show while it is open just swaps the contents.
-		// The box returns to the origin because Hide parks it at 5000, 5000.
-		if (transMessageBox.gameObject.activeSelf == false)
+		// Only a closed or closing box animates in, so calling Show while it is open just swaps the
+		// contents. The box returns to the origin because Hide parks it at 5000, 5000.
+		if (transMessageBox.gameObject.activeSelf == false || isClosing)
 		{
 			transContents.localScale = Vector3.zero;
 			Go.to (transContents, 0.2f, new GoTweenConfig().scale(1.0f));
@@ -214,7 +228,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 
 		// Deactivating, parking and clearing wait until the 0.2 s shrink finishes, so isActive
 		// stays true during the closing animation.
-		Go.to(transContents, 0.2f, new GoTweenConfig().scale(0.0f).onComplete(A=>
+		hideTween = Go.to(transContents, 0.2f, new GoTweenConfig().scale(0.0f).onComplete(A=>
     	{
 			transMessageBox.gameObject.SetActive(false);
 			transMessageBox.SetX(5000f);
@@ -223,7 +237,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 			isActive = false;
 		}));
 			
-		Go.to (spriteBlackBack, 0.2f, new GoTweenConfig().colorProp("color", new Color(0f,0f,0f,0f)));
+		hideBackTween = Go.to (spriteBlackBack, 0.2f, new GoTweenConfig().colorProp("color", new Color(0f,0f,0f,0f)));
 	}
 	
 	public void OnCompleteTweenCursor()

@@ -44,7 +44,7 @@ public class NorvitiaAdBanner : MonoBehaviour
 	public void SetClicked()
 	{
 		string stuffClicked = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
-		// "|"-separated list that ProcessTextFile checks by substring.
+		// "|"-separated list that ProcessTextFile checks entry by entry.
 		stuffClicked = stuffClicked + "|" + this.PromoId;
 		PlayerPrefs.SetString(KEY_ALREADYCLICKED, stuffClicked); 
 
@@ -60,21 +60,20 @@ public class NorvitiaAdBanner : MonoBehaviour
 		{
 			string stuffClicked = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 			this.PromoId = lines[0].ToLower(); 
-			if (!stuffClicked.Contains(this.PromoId))
+			if (!(stuffClicked + "|").Contains("|" + this.PromoId + "|"))
 			{
 				this.openUrl = lines[1];
 				this.imageUrl = lines[2];
 				if (lines.GetUpperBound(0) >= 3 && !string.IsNullOrEmpty(Globals.languageManager.GetCurrentLanguageString())) // then we DO have translations as well
 				{
-					// Each later line is one image entry, and any line containing the language
-					// string matches. The last match wins: with "de" current, "de=b.png" sets
-					// imageUrl to "b.png".
+					// Each later line is one image entry, and a line that starts with the language
+					// string and "=" matches. The last match wins: with "de" current, "de=b.png"
+					// sets imageUrl to "b.png".
 					for (int i = 3; i < lines.GetUpperBound(0) + 1; i++)
 					{
-						if (lines[i].ToLower().Contains(Globals.languageManager.GetCurrentLanguageString().ToLower()))
+						if (lines[i].ToLower().StartsWith(Globals.languageManager.GetCurrentLanguageString().ToLower() + "="))
 						{
-							// The whole line is lowercased, so the chosen URL is lowercase.
-							this.imageUrl = lines[i].ToLower().Replace(Globals.languageManager.GetCurrentLanguageString().ToLower() + "=", string.Empty);
+							this.imageUrl = lines[i].Substring(Globals.languageManager.GetCurrentLanguageString().Length + 1);
 						}
 					}
 				}
@@ -122,7 +121,8 @@ public class NorvitiaAdBanner : MonoBehaviour
 	{
 		bool finished = false;
 		
-		while (finished == false)
+		// A waiter whose download another waiter has taken (the field is cleared) ends too.
+		while (finished == false && downloadingFile != null)
 		{
 			if (downloadingFile != null)
 			{

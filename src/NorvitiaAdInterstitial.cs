@@ -146,9 +146,8 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 		{
 			string stuffClicked = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 			this.promoId = lines[0].ToLower(); 
-			// This is a substring test, so any id that appears inside the stored list counts as
-			// handled.
-			if (!stuffClicked.Contains(this.promoId))
+			// Each id in the stored "|"-separated list is matched whole.
+			if (!(stuffClicked + "|").Contains("|" + this.promoId + "|"))
 			{
 				this.openUrl = lines[1];
 				this.imageUrl = lines[2];
@@ -157,9 +156,9 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 				{
 					for (int i = 4; i < lines.GetUpperBound(0) + 1; i+=2)
 					{
-						if (i < lines.GetUpperBound(0) && lines[i].ToLower().Contains(Globals.languageManager.GetCurrentLanguageString().ToLower()))
+						if (i < lines.GetUpperBound(0) && lines[i].ToLower().StartsWith(Globals.languageManager.GetCurrentLanguageString().ToLower() + "="))
 						{
-							this.imageUrl = lines[i].ToLower().Replace(Globals.languageManager.GetCurrentLanguageString().ToLower() + "=", string.Empty);
+							this.imageUrl = lines[i].Substring(Globals.languageManager.GetCurrentLanguageString().Length + 1);
 							// Literal backslash-n sequences become line breaks, but only in
 							// translated messages.
 							this.messageText = lines[i + 1].Replace("\\n", "\n");
@@ -214,7 +213,8 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 	{
 		bool finished = false;
 
-		while (finished == false)
+		// A waiter whose download another waiter has taken (the field is cleared) ends too.
+		while (finished == false && downloadingFile != null)
 		{
 			if (downloadingFile != null)
 			{

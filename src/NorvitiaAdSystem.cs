@@ -142,7 +142,7 @@ public class NorvitiaAdSystem
 
         if (showFinishedLevelAd) return;
         showFinishedLevelAd = true;
-        ShowFullscreenAd(AD_INTERSTITIAL_STARTUP, true);
+        ShowFullscreenAd(AD_INTERSTITIAL_FINISHEDPUZZLE, true);
     }
 
     #endregion

@@ -22,6 +22,8 @@ public class ProgressButton : NorvitiaMonoBehaviour {
 			doSnapOnFinish = snapOnFinish;
 			transProgressSprite.gameObject.SetActive(true);
 			isRotating = true;
+			// A rotation stopped in this frame has not ended yet; it goes before the new one starts.
+			StopAllCoroutines();
 			StartCoroutine(Rotate());
 		}
 	}
@@ -36,7 +38,7 @@ public class ProgressButton : NorvitiaMonoBehaviour {
 			yield return null;
 		}
 		if (doSnapOnFinish) {
-			transProgressSprite.localRotation = new Quaternion(0,0,0,0);
+			transProgressSprite.localRotation = Quaternion.identity;
 			doSnapOnFinish = false;
 		}
 	}

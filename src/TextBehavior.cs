@@ -16,6 +16,10 @@ public class TextBehavior : MonoBehaviour {
 		textMesh = GetComponent<tk2dTextMesh>();
 	}
 
+	void OnDestroy () {
+		TextManager.ListLocalizeText.Remove(this);
+	}
+
 	void Start () {
 		SetLocalizedText();
 	}

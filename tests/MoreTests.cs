@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class MoreTests
@@ -104,6 +106,7 @@ public class MoreTests
 		string data = Play.NewDataFolder();
 		Play.Run("show", data);
 		StringBuilder log = new StringBuilder();
+		DateTime start = DateTime.Now;
 		string output = Play.Run("press MenuMain ButtonPlay\nshow", data, null, false, log);
 		Assert.Contains("screen: SelectMode", output);
 		string ads = log.ToString();
@@ -111,7 +114,13 @@ public class MoreTests
 		Assert.Contains("ads: chartboost interstitial requested, none served", ads);
 		Assert.Contains("ads: applovin interstitial requested, none served", ads);
 		Assert.DoesNotContain("Exception", ads);
+		// Started before ten or after ten at night, a reminder fires at 11:00 of its day
+		bool night = start.Hour < 10 || start.Hour > 22;
 		foreach (int days in new[] { 7, 10, 14 })
-			Assert.Matches(@"reminder \d+: in " + days * 86400 + " s: .* / New puzzles are waiting for you", ads);
+			if (night)
+				Assert.Contains(Regex.Matches(ads, @"reminder \d+: in (\d+) s: .* / New puzzles are waiting for you").Select(m => start.AddSeconds(long.Parse(m.Groups[1].Value))),
+					at => Math.Abs((at - start.Date.AddDays(days).AddHours(11)).TotalSeconds) < 60);
+			else
+				Assert.Matches(@"reminder \d+: in " + days * 86400 + " s: .* / New puzzles are waiting for you", ads);
 	}
 }

@@ -1,8 +1,8 @@
 // Not a Unity API: the engine's part of the UnityEngine stand-in, which the host drives. It holds
 // the live objects, calls the engine's messages (Awake, OnEnable, Start, Update, OnDisable,
-// OnApplicationPause, OnApplicationQuit) by reflection as Unity does, runs coroutines, Invoke and
-// the tweens once per frame with a fixed time step, and loads scenes through a builder that the
-// host registers.
+// OnApplicationPause, OnApplicationQuit, OnDestroy) by reflection as Unity does, runs coroutines,
+// Invoke and the tweens once per frame with a fixed time step, and loads scenes through a builder
+// that the host registers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -178,6 +178,7 @@ namespace UnityEngine
 			{
 				Component c = (Component)target;
 				if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy) Disable(mb);
+				if (c is MonoBehaviour woken && woken.awoken) Send(woken, "OnDestroy");
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 				components.Remove(c);
@@ -186,7 +187,10 @@ namespace UnityEngine
 			foreach (GameObject g in Subtree(go))
 			{
 				foreach (Component c in g.components)
+				{
 					if (c is MonoBehaviour mb && g.activeInHierarchy) Disable(mb);
+					if (c is MonoBehaviour woken && woken.awoken) Send(woken, "OnDestroy");
+				}
 			}
 			foreach (GameObject g in Subtree(go))
 			{
