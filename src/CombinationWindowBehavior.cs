@@ -53,7 +53,7 @@ public class CombinationWindowBehavior : NorvitiaMonoBehaviour
 
     public void Drag(Vector3 moveAmount)
     {
-        Vector3 modifyPosition = spriteBackground.transK.localPosition + moveAmount;
+        Vector3 modifyPosition = spriteBackground.transform.localPosition + moveAmount;
         modifyPosition = VerifyPosition(modifyPosition);
         trans.localPosition = modifyPosition;
     }
@@ -61,7 +61,7 @@ public class CombinationWindowBehavior : NorvitiaMonoBehaviour
     public bool IsOutsideScreen(Vector3 modifyPosition)
     {
         Vector3 newPos;
-        newPos = spriteBackground.transK.localPosition + modifyPosition;
+        newPos = spriteBackground.transform.localPosition + modifyPosition;
 
         if (newPos.x < (-Globals.norvitiaPlatform.ScreenExtendsWidth / 2.0f))
         {

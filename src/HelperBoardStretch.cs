@@ -198,7 +198,7 @@ public class HelperBoardStretch : MonoBehaviour {
 					go.parent = transKillerBackground;
 					
 					go.localPosition = Vector3.zero;
-					go.localPosition = new Vector3((int)Mathf.RoundToInt(x * cellPixelSize)-1, (int)Mathf.RoundToInt(-y * cellPixelSize),
+					go.localPosition = new Vector3(Mathf.RoundToInt(x * cellPixelSize)-1, Mathf.RoundToInt(-y * cellPixelSize),
 						transKillerBackground.localPosition.z - 0.1f);
 									
 					float tileScale = cellPixelSize / 32;
@@ -208,7 +208,7 @@ public class HelperBoardStretch : MonoBehaviour {
 					spriteKillerTiles[x, y] = go.GetComponent<tk2dSprite>();
 				} 
 				else {
-					go = spriteKillerTiles[x, y].transK;
+					go = spriteKillerTiles[x, y].transform;
 				}				
 				
 				spriteKillerTiles[x, y].color = GetCurrentColor(GetCellColorClass(x, y));
@@ -220,7 +220,7 @@ public class HelperBoardStretch : MonoBehaviour {
 			transKillerBackground.SetY(Mathf.RoundToInt(puzzlePixelSize / 2 - cellPixelSize / 2));
 		} 
 		else {
-			transKillerBackground.SetY(Mathf.RoundToInt(spriteBackground.transK.localPosition.y - cellPixelSize / 2));
+			transKillerBackground.SetY(Mathf.RoundToInt(spriteBackground.transform.localPosition.y - cellPixelSize / 2));
 		}
 		
 		for (int x = 0; x < 9; x++) {
@@ -302,12 +302,12 @@ public class HelperBoardStretch : MonoBehaviour {
 					go = Instantiate(prefabKillerTile) as Transform;
 				}
 				else {
-					go = spriteKillerTiles[x, y].transK;
+					go = spriteKillerTiles[x, y].transform;
 				}
 				
 				go.parent = transKillerBackground;
 				
-				go.localPosition = new Vector3((int)Mathf.RoundToInt(x * cellPixelSize)-1, (int)Mathf.RoundToInt(-y * cellPixelSize),
+				go.localPosition = new Vector3(Mathf.RoundToInt(x * cellPixelSize)-1, Mathf.RoundToInt(-y * cellPixelSize),
 					transKillerBackground.localPosition.z - 0.1f);
 								
 				float tileScale = cellPixelSize / 32;
@@ -321,7 +321,7 @@ public class HelperBoardStretch : MonoBehaviour {
 		}
 		
 		transKillerBackground.SetX(-Mathf.RoundToInt(puzzlePixelSize / 2 - cellPixelSize / 2));
-		transKillerBackground.SetY(Mathf.RoundToInt(spriteBackground.transK.localPosition.y - cellPixelSize / 2));
+		transKillerBackground.SetY(Mathf.RoundToInt(spriteBackground.transform.localPosition.y - cellPixelSize / 2));
 		
 		for (int x = 0; x < Globals.gameBehavior.currentKiller.cages.Count; x++) {
 			for (int y = 0; y < Globals.gameBehavior.currentKiller.cages[x].cells.Count; y++) {
@@ -343,7 +343,7 @@ public class HelperBoardStretch : MonoBehaviour {
 		}
 		
 		transMarkups.SetX(Mathf.Floor(-(puzzlePixelSize / 2f))-2);
-		transMarkups.SetY(Mathf.Floor(transPuzzle.localPosition.y + spriteBackground.transK.localPosition.y)-6 + yOffset);		
+		transMarkups.SetY(Mathf.Floor(transPuzzle.localPosition.y + spriteBackground.transform.localPosition.y)-6 + yOffset);		
 		
 		for (int y = 0; y < 9; y++) {
 			for (int x = 0; x < 9; x++) {
@@ -373,7 +373,7 @@ public class HelperBoardStretch : MonoBehaviour {
 		}
 		
 		transNumbers.SetX(Mathf.Floor(-(puzzlePixelSize / 2f)) + xOffset);
-		transNumbers.SetY(Mathf.Floor(transPuzzle.localPosition.y + spriteBackground.transK.localPosition.y + yOffset));		
+		transNumbers.SetY(Mathf.Floor(transPuzzle.localPosition.y + spriteBackground.transform.localPosition.y + yOffset));		
 		
 		for (int y = 0; y < 9; y++) {
 			for (int x = 0; x < 9; x++) {
@@ -401,14 +401,14 @@ public class HelperBoardStretch : MonoBehaviour {
 	
 	private void StretchBorders() 
 	{
-		transBorders.localPosition = spriteBackground.transK.localPosition;			
+		transBorders.localPosition = spriteBackground.transform.localPosition;			
 		transBorders.SetZ(0);
 		
 		if (Globals.gameBehavior.puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Sudoku6x6) {
 			
 			for (int i = 7; i < 14; i++) {
 				spriteBorders[i].dimensions = new Vector2(spriteBorders[i].dimensions.x, puzzlePixelSize);
-				spriteBorders[i].transK.SetX(Mathf.Floor((i - 10) * cellPixelSize));
+				spriteBorders[i].transform.SetX(Mathf.Floor((i - 10) * cellPixelSize));
 			}
 			
 			for (int i = 0; i < 7; i++) {
@@ -417,7 +417,7 @@ public class HelperBoardStretch : MonoBehaviour {
 					xoffset = 2;
 				}
 				spriteBorders[i].dimensions = new Vector2(puzzlePixelSize + xoffset, spriteBorders[i].dimensions.y);
-				spriteBorders[i].transK.SetY(Mathf.Floor(i * -cellPixelSize + puzzlePixelSize / 2));
+				spriteBorders[i].transform.SetY(Mathf.Floor(i * -cellPixelSize + puzzlePixelSize / 2));
 			}
 
 		} 
@@ -425,7 +425,7 @@ public class HelperBoardStretch : MonoBehaviour {
 			
 			for (int i = 10; i < 20; i++) {
 				spriteBorders[i].dimensions = new Vector2(spriteBorders[i].dimensions.x, puzzlePixelSize);
-				spriteBorders[i].transK.SetX(Mathf.Floor((i - 10) * cellPixelSize - puzzlePixelSize / 2));
+				spriteBorders[i].transform.SetX(Mathf.Floor((i - 10) * cellPixelSize - puzzlePixelSize / 2));
 			}
 			
 			for (int i = 0; i < 10; i++) {
@@ -434,7 +434,7 @@ public class HelperBoardStretch : MonoBehaviour {
 					xoffset = 2;
 				}
 				spriteBorders[i].dimensions = new Vector2(puzzlePixelSize + xoffset, spriteBorders[i].dimensions.y);
-				spriteBorders[i].transK.SetY(Mathf.Floor(i * -cellPixelSize));
+				spriteBorders[i].transform.SetY(Mathf.Floor(i * -cellPixelSize));
 			}
 		}
 	}
@@ -449,7 +449,7 @@ public class HelperBoardStretch : MonoBehaviour {
 		}
 		
 		_puzzlePixelSize = spriteBackground.dimensions.x;
-		_cellSize = (float)puzzlePixelSize / (float)Globals.gameBehavior.puzzleSetup.width;			   
+		_cellSize = puzzlePixelSize / (float)Globals.gameBehavior.puzzleSetup.width;			   
 	}
 	
 	private void StretchBackground9x9() 

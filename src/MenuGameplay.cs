@@ -435,9 +435,7 @@ public class MenuGameplay: MenuBaseBehavior
 						if(NorvitiaNetwork.Instance!=null)
 						{
 							// Only ask rating if no level complete ad is shown
-							bool askRate = true;
-
-							askRate = !NORVITIA.adSystem.showFinishedLevelAd;
+							bool askRate = !NORVITIA.adSystem.showFinishedLevelAd;
 
 							NorvitiaNetwork.Instance.AskRate(askRate);
 						}

@@ -47,7 +47,7 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color { get; set; } = Color.white;
 	public Vector3 scale { get; set; } = Vector3.one;
 
-	public Transform transK { get { return transform; } }
+
 	public tk2dSpriteDefinition CurrentSprite { get { return Collection != null ? Collection.GetDefinition(spriteId) : new tk2dSpriteDefinition(); } }
 	public string CurrentSpriteName { get { return CurrentSprite.name; } }
 
