@@ -11,8 +11,8 @@ public class GameBehavior : NorvitiaMonoBehaviour
     private const int TotalNumNumbers = MaxNumColumns * MaxNumRows;
     private const float PuzzlePixelWidth = 640.0f;
     private const float PuzzlePixelHeight = 640.0f;
-    private const float CellPixelSize = 640.0f / 9.0f;
-    private const float CellPixelSize2 = CellPixelSize / 2.0f;
+    private const float CellPixelSize = PuzzlePixelWidth / MaxNumColumns;
+    private const float HalfCellPixelSize = CellPixelSize / 2.0f;
 	public const string LEADERBOARDS_ID = "YOUR_LEADERBOARD_ID";
 	public const string LEADERBOARDS_GAMESERVICES_ID = "XXX";
 
@@ -64,7 +64,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
     private Transform[,] transMarkupCells;
     private SpawnPool poolKillerSums;
     private Transform[,] transNumbers;
-    private tk2dTextMesh[,] __textNumbers;
+    private tk2dTextMesh[,] textNumbers;
     float LastTapTime;
     private bool DidTap;
     private bool hasProcessedTap;
@@ -486,7 +486,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
     public bool Init()
     {
-        bool adsOnExit = false;
+        bool fillNotesAtStart = false;
         // Pause input while initializing
         isPuzzleInitialized = false;
 
@@ -525,7 +525,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
             {
                 secondStarDisabled = false;
             }
-            adsOnExit = Globals.savegame.fillNotesStart;
+            fillNotesAtStart = Globals.savegame.fillNotesStart;
         }
         // IF it is Daily challenge set numPack to 1 so it shows daily challenge not special offer on won screen
         if (Globals.gameBehavior.puzzleSetup.isDailyChallenge)
@@ -557,7 +557,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
         Transform newTrans;
         if (transNumbers == null)
         {
-            __textNumbers = new tk2dTextMesh[GameBehavior.MaxNumColumns, GameBehavior.MaxNumRows];
+            textNumbers = new tk2dTextMesh[GameBehavior.MaxNumColumns, GameBehavior.MaxNumRows];
             transNumbers = new Transform[GameBehavior.MaxNumColumns, GameBehavior.MaxNumRows];
             for (int row = 0; row < GameBehavior.MaxNumRows; row++)
             {
@@ -565,7 +565,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
                 {
                     newTrans = Instantiate(prefabNumber) as Transform;
                     transNumbers[col, row] = newTrans;
-                    __textNumbers[col, row] = transNumbers[col, row].GetComponent<tk2dTextMesh>();
+                    textNumbers[col, row] = transNumbers[col, row].GetComponent<tk2dTextMesh>();
                     transNumbers[col, row].parent = transNumbersObject;
                     CellNumberSetNumber(col, row);
                     CellNumberCommit(col, row);
@@ -664,7 +664,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
             }
         }
 
-        if (adsOnExit)
+        if (fillNotesAtStart)
         {
             FillNotesOnStart();
         }
@@ -854,23 +854,23 @@ public class GameBehavior : NorvitiaMonoBehaviour
     
     private void SaveCurrentTime()
     {
-        int mode1 = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
-        int diff1 = (int)Globals.gameBehavior.puzzleSetup.difficulty;
-        Norvitia.Globals.savegame.SavePuzzleTime(mode1, diff1, Globals.gameBehavior.puzzleSetup.packNo, Globals.gameBehavior.puzzleSetup.levelNo, timerGame.GetClockSeconds());
+        int gameType = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
+        int difficulty = (int)Globals.gameBehavior.puzzleSetup.difficulty;
+        Norvitia.Globals.savegame.SavePuzzleTime(gameType, difficulty, Globals.gameBehavior.puzzleSetup.packNo, Globals.gameBehavior.puzzleSetup.levelNo, timerGame.GetClockSeconds());
     }
 
     private int LoadCurrentTime()
     {
-        int mode1 = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
-        int diff1 = (int)Globals.gameBehavior.puzzleSetup.difficulty;
-        return Norvitia.Globals.savegame.LoadPuzzleTime(mode1, diff1, Globals.gameBehavior.puzzleSetup.packNo, Globals.gameBehavior.puzzleSetup.levelNo);
+        int gameType = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
+        int difficulty = (int)Globals.gameBehavior.puzzleSetup.difficulty;
+        return Norvitia.Globals.savegame.LoadPuzzleTime(gameType, difficulty, Globals.gameBehavior.puzzleSetup.packNo, Globals.gameBehavior.puzzleSetup.levelNo);
     }
 
     public int LoadLevelTime(int pack, int level)
     {
-        int mode1 = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
-        int diff1 = (int)Globals.gameBehavior.puzzleSetup.difficulty;
-        return Norvitia.Globals.savegame.LoadPuzzleTime(mode1, diff1, pack, level);
+        int gameType = (int)Globals.gameBehavior.puzzleSetup.sudokuType;
+        int difficulty = (int)Globals.gameBehavior.puzzleSetup.difficulty;
+        return Norvitia.Globals.savegame.LoadPuzzleTime(gameType, difficulty, pack, level);
     }
 
     public int GetCurrentLevelNo() // 1-899
@@ -1147,7 +1147,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
                         }
 
                         // Load cages
-                        int[,] cages = new int[9,9];
+                        int[,] cages = new int[MaxNumColumns,MaxNumRows];
                         x = y = 0;
                         currentKiller.cages = new List<Cage>();
                         for (i = 0; i < cagesText.Length; i++)
@@ -1172,9 +1172,9 @@ public class GameBehavior : NorvitiaMonoBehaviour
                         }
 
                         int cagesCreated = 0;
-                        for (y = 0; y < 9; y++)
+                        for (y = 0; y < MaxNumRows; y++)
 			            {
-			                for (x = 0; x < 9; x++)
+			                for (x = 0; x < MaxNumColumns; x++)
 			                {
                                 if (cages[x, y] > -1)
                                 {
@@ -1193,8 +1193,8 @@ public class GameBehavior : NorvitiaMonoBehaviour
                                     cellNumber--;
                                     cellNumber *= 2;
                                     {
-                                        string tempStr = "" + sumsText[cellNumber] + sumsText[cellNumber + 1];
-                                        cage.sum = kTools.TryParseInt(tempStr, 0);
+                                        string sumDigits = "" + sumsText[cellNumber] + sumsText[cellNumber + 1];
+                                        cage.sum = kTools.TryParseInt(sumDigits, 0);
                                     }
                                     Transform spawned = poolKillerSums.Spawn(prefabKillerSum);
                                     spawned.parent = transKillerSumsParent;
@@ -1202,7 +1202,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
                                     KillerSumBehavior sum = spawned.GetComponent<KillerSumBehavior>();
                                     sum.textSum.text = cage.sum.ToString();
                                     sum.textSum.Commit();
-                                    sum.trans.localPosition = new Vector3(Mathf.Floor(-319f + x * CellPixelSize + CellPixelSize2) - 33, Mathf.Floor(319f - y * CellPixelSize - CellPixelSize2) + 27, 0f);
+                                    sum.trans.localPosition = new Vector3(Mathf.Floor(-319f + x * CellPixelSize + HalfCellPixelSize) - 33, Mathf.Floor(319f - y * CellPixelSize - HalfCellPixelSize) + 27, 0f);
                                     sum.trans.SetZ(-1);
                                     sum.cellx = x;
                                     sum.celly = y;
@@ -1397,7 +1397,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
             int iStartCorrect = contentOfFiles.IndexOf(puzzleNo + " ");
             // + puzzle no + 1 for the number and string marker
-            iStartCorrect = iStartCorrect += (puzzleNo + " ").ToString().Length;
+            iStartCorrect += (puzzleNo + " ").Length;
             char currentChar = ' ';
             int x = 0, y = 0;
             do
@@ -3545,23 +3545,23 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
     private bool CellNumberCheckColor(int x, int y, Color theColor)
     {
-        return __textNumbers[x, y].color == theColor;
+        return textNumbers[x, y].color == theColor;
     }
 
     private void CellNumberColor(int x, int y, Color theColor)
     {
-        __textNumbers[x, y].color = theColor;
+        textNumbers[x, y].color = theColor;
     }
 
     private void CellNumberSetNumber(int x, int y, string value = "")
     {
         if (Norvitia.Globals.gameBehavior.puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Wordoku)
         {
-            __textNumbers[x, y].text = value;
+            textNumbers[x, y].text = value;
         }
         else
         {
-            __textNumbers[x, y].text = value;
+            textNumbers[x, y].text = value;
         }
     }
 
@@ -3569,11 +3569,11 @@ public class GameBehavior : NorvitiaMonoBehaviour
     {
         if (Norvitia.Globals.gameBehavior.puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Wordoku)
         {
-            __textNumbers[x, y].text = currentWordoku.letters[number-1].ToString().ToUpper();
+            textNumbers[x, y].text = currentWordoku.letters[number-1].ToString().ToUpper();
         }
         else
         {
-            __textNumbers[x, y].text = number.ToString();
+            textNumbers[x, y].text = number.ToString();
         }
         if (Norvitia.Globals.menuGameplay.isLoadingSaveGame)
         {
@@ -3590,7 +3590,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
     
     public string CellNumberGetNumber(int x, int y)
     {
-        return __textNumbers[x, y].text;
+        return textNumbers[x, y].text;
     }
 
     public int CellNumberGetNumberInt(int x, int y)
@@ -3600,7 +3600,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
     private void CellNumberCommit(int x, int y)
     {
-        __textNumbers[x, y].Commit();
+        textNumbers[x, y].Commit();
     }
 
     public void GetRegionStartPos(int region, out int startx, out int starty)
