@@ -444,7 +444,7 @@ public class MenuGameplay: MenuBaseBehavior
 						{
 							NORVITIA.adSystem.showFinishedLevelAd = false;
 
-							NORVITIA.adSystem.ShowFullscreenAd("LevelComplete");
+							NORVITIA.adSystem.ShowFullscreenAd(NorvitiaAdSystem.AD_INTERSTITIAL_FINISHEDPUZZLE);
 						}
 
 					},

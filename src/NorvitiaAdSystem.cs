@@ -314,11 +314,11 @@ public class NorvitiaAdSystem
 
         if (!createdBannerAd)
         {
-            string custompageBanner = "YOUR_ADMOB_BANNER_UNIT_ID";
-            if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon) custompageBanner = "YOUR_ADMOB_BANNER_UNIT_ID_AMAZON";
-            else if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Samsung) custompageBanner = "YOUR_ADMOB_BANNER_UNIT_ID_SAMSUNG";
+            string bannerUnitId = "YOUR_ADMOB_BANNER_UNIT_ID";
+            if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Amazon) bannerUnitId = "YOUR_ADMOB_BANNER_UNIT_ID_AMAZON";
+            else if (NorvitiaPlatform.platformType == NorvitiaPlatform.PlatformType.Samsung) bannerUnitId = "YOUR_ADMOB_BANNER_UNIT_ID_SAMSUNG";
 
-            AdMobAndroid.createBanner(custompageBanner, AdMobAndroidAd.smartBanner, AdMobAdPlacement.BottomCenter);
+            AdMobAndroid.createBanner(bannerUnitId, AdMobAndroidAd.smartBanner, AdMobAdPlacement.BottomCenter);
             createdBannerAd = true;
         }
         else

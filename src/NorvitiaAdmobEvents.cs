@@ -69,13 +69,13 @@ public class NorvitiaAdmobEvents : MonoBehaviour
             {
                 if(checkTime < TIME_CHECK)
                 {
-                    if (Globals.adSystem.lastAdSystem == "random")
+                    if (Globals.adSystem.lastAdSystem == NorvitiaAdSystem.AD_SYSTEM_RANDOM)
                     {
-                        Globals.adSystem.CallNextAdSystem("random");
+                        Globals.adSystem.CallNextAdSystem(NorvitiaAdSystem.AD_SYSTEM_RANDOM);
                     }
                     else
                     {
-                        Globals.adSystem.CallNextAdSystem("admob");
+                        Globals.adSystem.CallNextAdSystem(NorvitiaAdSystem.AD_SYSTEM_ADMOB);
                     }
                 }
                 else

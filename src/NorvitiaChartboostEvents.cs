@@ -86,10 +86,10 @@ public class NorvitiaChartboostEvents : MonoBehaviour
             {
                 // A quick failure hands the request on: "random" is passed when that was the last
                 // system used, and "chartboost" otherwise.
-                if (Norvitia.Globals.adSystem.lastAdSystem == "random")
-                    Norvitia.Globals.adSystem.CallNextAdSystem("random");
+                if (Norvitia.Globals.adSystem.lastAdSystem == NorvitiaAdSystem.AD_SYSTEM_RANDOM)
+                    Norvitia.Globals.adSystem.CallNextAdSystem(NorvitiaAdSystem.AD_SYSTEM_RANDOM);
                 else
-                    Norvitia.Globals.adSystem.CallNextAdSystem("chartboost");
+                    Norvitia.Globals.adSystem.CallNextAdSystem(NorvitiaAdSystem.AD_SYSTEM_CHARTBOOST);
             }
             else
                 Norvitia.Globals.adSystem.AfterFullscreenAd();

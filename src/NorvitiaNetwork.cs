@@ -280,7 +280,7 @@ public class NorvitiaNetwork : MonoBehaviour
             fileContents = fileContents.Replace("\r", "\n");
             string[] tokens = fileContents.Split(new String[] { "\n" }, StringSplitOptions.None);
             string tok = string.Empty, val = string.Empty, contents = string.Empty;
-            string ioTxt = string.Empty, banTxt = string.Empty, optTxt = string.Empty;
+            string interstitialTxt = string.Empty, banTxt = string.Empty, optTxt = string.Empty;
             for (int i = 0; i <= tokens.GetUpperBound(0); )
             {
                 if (i == 0) { i++; continue; }
@@ -303,7 +303,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     contents = contents.Remove(contents.Length - 1);
                 }
 
-                if (tok.ToLower().Contains("interstitial")) { ioTxt = contents; }
+                if (tok.ToLower().Contains("interstitial")) { interstitialTxt = contents; }
                 if (tok.ToLower().Contains("banner")) { banTxt = contents; }
                 if (tok.ToLower().Contains("options")) { optTxt = contents; }
             }
@@ -318,9 +318,9 @@ public class NorvitiaNetwork : MonoBehaviour
             SetAdCheckUsage(checkUsage);
             if (checkUsage >= ADSCHECK_COUNT && Globals.savegame.numPuzzlesCompleted > 7)
             {
-                if (!string.IsNullOrEmpty(ioTxt))
+                if (!string.IsNullOrEmpty(interstitialTxt))
                 {
-                    Globals.adminBehavior.norvitiaInterstitial.ProcessTextFile(ioTxt);
+                    Globals.adminBehavior.norvitiaInterstitial.ProcessTextFile(interstitialTxt);
                 }
                 if (!string.IsNullOrEmpty(banTxt))
                 {
