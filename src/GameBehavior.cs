@@ -2833,25 +2833,25 @@ public class GameBehavior : NorvitiaMonoBehaviour
             won = false;
             return false;
         }
-        int loseCountX = -1, loseCountY = -1;
+        int prevX = -1, prevY = -1;
 
         // Columns
-        bool pattern = true;
+        bool noDoubles = true;
         for (int x = 0; x < currentPuzzle.width; x++)
         {
             for (int k = 1; k < currentPuzzle.numberCount + 1; k++)
             {
-                loseCountX = loseCountY = -1;
+                prevX = prevY = -1;
                 for (int y = 0; y < currentPuzzle.height; y++)
                 {
                     if (currentPuzzle.current[x, y] == k)
                     {
-                        if (loseCountX > -1 && loseCountY > -1)
+                        if (prevX > -1 && prevY > -1)
                         {
-                            pattern = false;
+                            noDoubles = false;
                         }
-                        loseCountX = x;
-                        loseCountY = y;
+                        prevX = x;
+                        prevY = y;
                     }
                 }
             }
@@ -2861,17 +2861,17 @@ public class GameBehavior : NorvitiaMonoBehaviour
         {
             for (int k = 1; k < currentPuzzle.numberCount + 1; k++)
             {
-                loseCountX = loseCountY = -1;
+                prevX = prevY = -1;
                 for (int x = 0; x < currentPuzzle.width; x++)
                 {
                     if (currentPuzzle.current[x, y] == k)
                     {
-                        if (loseCountX > -1 && loseCountY > -1)
+                        if (prevX > -1 && prevY > -1)
                         {
-                            pattern = false;
+                            noDoubles = false;
                         }
-                        loseCountX = x;
-                        loseCountY = y;
+                        prevX = x;
+                        prevY = y;
                     }
                 }
             }
@@ -2885,25 +2885,25 @@ public class GameBehavior : NorvitiaMonoBehaviour
             GetRegionStartPos(region, out startX, out startY);
             for (int k = 1; k < currentPuzzle.numberCount + 1; k++)
             {
-                loseCountX = loseCountY = -1;
+                prevX = prevY = -1;
                 for (int x = startX; x < startX + currentPuzzle.regionWidth; x++)
                 {
                     for (int y = startY; y < startY + currentPuzzle.regionHeight; y++)
                     {
                         if (currentPuzzle.current[x, y] == k)
                         {
-                            if (loseCountX > -1 && loseCountY > -1)
+                            if (prevX > -1 && prevY > -1)
                             {
-                                pattern = false;
+                                noDoubles = false;
                             }
-                            loseCountX = x;
-                            loseCountY = y;
+                            prevX = x;
+                            prevY = y;
                         }
                     }
                 }
             }
         }
-        if (!pattern)
+        if (!noDoubles)
         {
             won = false;
             return false;
@@ -3313,11 +3313,11 @@ public class GameBehavior : NorvitiaMonoBehaviour
     {
         puzzleIsWon = true;
         // Set all numbers to the original color
-        for (int yyy = 0; yyy < currentPuzzle.height; yyy++)
+        for (int y = 0; y < currentPuzzle.height; y++)
         {
-            for (int xxx = 0; xxx < currentPuzzle.width; xxx++)
+            for (int x = 0; x < currentPuzzle.width; x++)
             {
-                CellNumberColor(xxx, yyy, ColorOriginalNumber);
+                CellNumberColor(x, y, ColorOriginalNumber);
             }
         }
         
@@ -3378,8 +3378,8 @@ public class GameBehavior : NorvitiaMonoBehaviour
         Norvitia.Globals.adminBehavior.UnityAnalyticsLogEventWithParameters("Finished Puzzle",
             new Dictionary<string, object> 
             {
-                { "Mode",          ((PuzzleSetup.SudokuType)puzzleSetup.sudokuType).ToString() },                
-                { "Difficulty",    ((PuzzleSetup.Difficulty)puzzleSetup.difficulty).ToString() },
+                { "Mode",          puzzleSetup.sudokuType.ToString() },                
+                { "Difficulty",    puzzleSetup.difficulty.ToString() },
                 { "Puzzle",        puzzleSetup.GetPuzzleLevelNo() },
                 { "Time",          Mathf.RoundToInt(Globals.gameBehavior.timerGame.GetClockSeconds() / 60f) },
                 { "Stars",         ((won1 ? 1 : 0) + (won2 ? 1 : 0)) },
@@ -3684,9 +3684,9 @@ public class GameBehavior : NorvitiaMonoBehaviour
     {
         if (forceUpdate && puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Sudoku6x6)
         {
-            for (int y = 0; y < 9; y++)
+            for (int y = 0; y < MaxNumRows; y++)
             {
-                for (int x = 0; x < 9; x++)
+                for (int x = 0; x < MaxNumColumns; x++)
                 {
 					textMarkupCells[x, y].text = string.Empty;
                     textMarkupCells[x, y].Commit();
@@ -3965,7 +3965,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
                 }
 				
 				// IF values are written well
-				int coordHelper = 8;
+				int paramIndex = 8;
 				if (currentPuzzle.width > 0 && currentPuzzle.height > 0)
 				{
 					currentPuzzle.original = new int[currentPuzzle.width, currentPuzzle.height];
@@ -3978,19 +3978,19 @@ public class GameBehavior : NorvitiaMonoBehaviour
 					{
 						for (int y = 0; y < currentPuzzle.height; y++)
 						{
-							currentPuzzle.original[x, y] = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
-							currentPuzzle.current[x, y] = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
-							currentPuzzle.correct[x, y] = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
+							currentPuzzle.original[x, y] = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
+							currentPuzzle.current[x, y] = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
+							currentPuzzle.correct[x, y] = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
 							for (int k = 0; k < currentPuzzle.numberCount; k++)
 							{
-								currentPuzzle.markup[x, y, k] = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
+								currentPuzzle.markup[x, y, k] = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
 								currentPuzzle.wasMarkupChanged[x, y] = true;
 							}
 						}
 					}
 
 					// read current time
-					int timeTemp = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
+					int timeTemp = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
 					if (timeTemp > 0 && timeTemp < 100000)
 					{
 						timerGame.StartFrom(timeTemp);
@@ -4001,8 +4001,8 @@ public class GameBehavior : NorvitiaMonoBehaviour
 						InitTimer();
 					}
 
-                    Globals.gameBehavior.secondStarDisabled = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]) == 1;
-                    GameOptions.enableAutoMarkup = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]) == 1;
+                    Globals.gameBehavior.secondStarDisabled = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]) == 1;
+                    GameOptions.enableAutoMarkup = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]) == 1;
 
                     if (Globals.gameBehavior.puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Wordoku)
                     {
@@ -4014,14 +4014,14 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
                         for (int i = 0; i < currentWordoku.letters.Length; i++)
                         {
-                            currentWordoku.letters[i] = lineparams[coordHelper++][0];
-                            currentWordoku.numbers[i] = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
+                            currentWordoku.letters[i] = lineparams[paramIndex++][0];
+                            currentWordoku.numbers[i] = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
                         }
                     }
 
                     if (Globals.gameBehavior.puzzleSetup.isDailyChallenge)
                     {
-                        Globals.gameBehavior.puzzleSetup.dailyOptions = Norvitia.kTools.TryParseInt(lineparams[coordHelper++]);
+                        Globals.gameBehavior.puzzleSetup.dailyOptions = Norvitia.kTools.TryParseInt(lineparams[paramIndex++]);
                     }
 				}
 				Globals.menuGameplay.isLoadingSaveGame = true;
