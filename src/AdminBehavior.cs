@@ -59,7 +59,7 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 		
 		if (googleAnalytics != null) {
 			googleAnalytics.bundleIdentifier = Globals.GetBundleIdentifier();
-			googleAnalytics.bundleVersion = "2.1.7";
+			googleAnalytics.bundleVersion = Globals.VERSION;
 		}
 				
 		Globals.saveManager = new NorvitiaSaveManager();
@@ -220,28 +220,28 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 		if (Globals.savegame.androidWeeklyNotificationId14 != -1) EtceteraAndroid.cancelNotification(Globals.savegame.androidWeeklyNotificationId14);
 		EtceteraAndroid.cancelAllNotifications ();
 		
-		string msg = Globals.textManager.GetText("notification weekly", string.Empty).Replace("#", "Sudoku Epic");
+		string msg = Globals.textManager.GetText("notification weekly", string.Empty).Replace("#", Globals.GAMENAME);
 		Globals.savegame.androidWeeklyNotificationId = EtceteraAndroid.scheduleNotification(
-			(long)offset7.TotalSeconds, "Sudoku Epic", msg ,   msg, "notification weekly", -1);
+			(long)offset7.TotalSeconds, Globals.GAMENAME, msg ,   msg, "notification weekly", -1);
 		
 		Globals.savegame.androidWeeklyNotificationId10 = EtceteraAndroid.scheduleNotification(
-				(long)offset10.TotalSeconds, "Sudoku Epic", msg ,   msg, "notification weekly", -1);
+				(long)offset10.TotalSeconds, Globals.GAMENAME, msg ,   msg, "notification weekly", -1);
 			
 		Globals.savegame.androidWeeklyNotificationId14 = EtceteraAndroid.scheduleNotification(
-				(long)offset14.TotalSeconds, "Sudoku Epic", msg ,   msg, "notification weekly", -1);
+				(long)offset14.TotalSeconds, Globals.GAMENAME, msg ,   msg, "notification weekly", -1);
 	}
 		
 	void ProcessNewsMessage()
 	{		
-		if (NorvitiaPlatform.HasUpdateMessage() && !Globals.savegame.firstLaunch  && Globals.savegame.shownUpdateMessage != "b") 
+		if (NorvitiaPlatform.HasUpdateMessage() && !Globals.savegame.firstLaunch  && Globals.savegame.shownUpdateMessage != Globals.UPDATE_VERSION) 
 		{
 			string update_message = NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Full ?
-                                    "^cFF0FNew in this version:^cFFFF\n\n- Option: Select cell first input.\n- Option: Update manual notes.\n- Feature: Auto fill notes once.\n- And more, enjoy!" :
-                                    "^cFF0FNew in this version:^cFFFF\n\n- Option: Select cell first input.\n- Option: Update manual notes.\n- Feature: Auto fill notes once.\n- And more, enjoy!";
+                                    Globals.UPDATE_MESSAGE :
+                                    Globals.UPDATE_MESSAGE_FREE;
 			if (kTools.IsValidString(update_message, 5))		//only show valid messages
 				Globals.messageBoxBehavior.Show( MessageBoxBehaviour.MSGBOX_TYPE.OK, update_message, Globals.textManager.GetText("OK",string.Empty),string.Empty,null,null,false);					
 		}				
-			Globals.savegame.shownUpdateMessage = "b";
+			Globals.savegame.shownUpdateMessage = Globals.UPDATE_VERSION;
 	}
 	
 	void UpdateKeys ()
@@ -332,7 +332,7 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 	
 	void OnOnlineOptionsReturn(bool success)
 	{				
-		if (OnlineOptions.forceUpdateVersion >= 17)
+		if (OnlineOptions.forceUpdateVersion >= Globals.VERSIONCODE)
 			Globals.messageBoxBehavior.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK, Globals.textManager.GetText("MUST UPGRADE GAME",string.Empty),Globals.textManager.GetText("OK",string.Empty),string.Empty, OnMustUpgradeGameOK, null, false);		
 	}
 	
@@ -375,7 +375,7 @@ public class AdminBehavior : NorvitiaMonoBehaviour
 			if (NorvitiaAdmobEvents.ShowingInterstitial) NorvitiaAdmobEvents.ClosedInterstitial ();
 			if (Globals.adSystem != null) {
 				TimeSpan s = DateTime.Now.Subtract (Globals.adSystem.lastSessionTime);
-				if (s.TotalMinutes >= 5 && OnlineOptions.showad2 == 1) Globals.adSystem.ShowFullscreenAd ("Pause",false);
+				if (s.TotalMinutes >= 5 && OnlineOptions.showad2 == 1) Globals.adSystem.ShowFullscreenAd (NorvitiaAdSystem.AD_INTERSTITIAL_RESUME,false);
 			}
 			NorvitiaNetwork.Instance.CheckFeed();							
 		} else

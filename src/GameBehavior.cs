@@ -3502,7 +3502,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
             string str = Globals.textManager.GetText("notification daily");
             
-            Globals.savegame.androidDailyNotificationId = EtceteraAndroid.scheduleNotification((long)diff.TotalSeconds, "Sudoku Epic", str, str, "notification daily", -1);
+            Globals.savegame.androidDailyNotificationId = EtceteraAndroid.scheduleNotification((long)diff.TotalSeconds, Globals.GAMENAME, str, str, "notification daily", -1);
         }
 
         if (won1 || won2)

@@ -73,7 +73,7 @@ public class GoalBehavior : NorvitiaMonoBehaviour
 		AddGoal(038,"COMPLETE HARDEST WORDOKU UNDER 25 MIN","grp.se.wordokuhardestspeed1",8,25,false);		
 		AddGoal(039,"COMPLETE KILLER UNDER 30 MIN","grp.se.killerspeed1",5,30,false);		
 #endregion 
-		Load("s.goals.",false);
+		Load(Norvitia.Savegame.GoalSaveStringPrefix,false);
 	}
 	
 	public void ReportGoalsToGameservice()

@@ -280,8 +280,8 @@ public class GuiAnchor : MonoBehaviour
 	void UpdateTransform ()
 	{
 		if (tk2dCamera != null && trans != null) {
-			float width = tk2dCamera.ScreenExtents.width * 1f;
-			float height = tk2dCamera.ScreenExtents.height * 1f;
+			float width = tk2dCamera.ScreenExtents.width;
+			float height = tk2dCamera.ScreenExtents.height;
 			// Unity's Rect yMin returns y itself, so with extents 640 by 960: top 480, bottom
 			// -480, left -320, right 320, and center and middle 0.
 			Rect bounds = new Rect (-(width / 2f), (height / 2f), width, -height);
@@ -348,10 +348,9 @@ public class GuiAnchor : MonoBehaviour
 			// truncated to int.
 			castedPosition = newPos + new Vector3 ((anchorOffsetUsePercentageX ? (int)(anchorOffset.x * width) : anchorOffset.x), (anchorOffsetUsePercentageY ? (int)(anchorOffset.y * height) : anchorOffset.y), 0);
 			
-			Vector3 newLocalPosition = trans.localPosition;
 			// Writes only when the position differs, so an unchanged layout leaves the transform
 			// alone.
-			if (newLocalPosition != castedPosition) {
+			if (trans.localPosition != castedPosition) {
 				trans.localPosition = castedPosition;
 			}
 		}

@@ -15,18 +15,18 @@ public class LoadAdminBehavior : MonoBehaviour
 	{
 		if (!Norvitia.Globals.HasRunInit)
 		{
-			if (Application.loadedLevelName != "Scene Main")
+			if (Application.loadedLevelName != Norvitia.Globals.SCENE_MAIN)
 			{
 				Norvitia.Globals.loadAdminBehavior = this;
 				this.SetKeepScreenOn();
-				string text = "1x";
+				string text = Norvitia.Globals.TK2DSYSTEM_1X;
 				try
 				{
 					// Chooses "2x" only for wide screens whose GPU allows 4096 textures; any
 					// exception leaves "1x".
 					if (this.CameraGame.pixelWidth >= 1080f && SystemInfo.maxTextureSize >= 4096)
 					{
-						text = "2x";
+						text = Norvitia.Globals.TK2DSYSTEM_2X;
 					}
 				}
 				catch (Exception)
@@ -74,7 +74,7 @@ public class LoadAdminBehavior : MonoBehaviour
 
 	private void LoadLevel()
 	{
-		Application.LoadLevelAsync("Scene Main");
+		Application.LoadLevelAsync(Norvitia.Globals.SCENE_MAIN);
 	}
 
 	public void MainInit()

@@ -303,7 +303,7 @@ public class MenuAdminBehavior : NorvitiaMonoBehaviour
 		{
 			Go.to(transBackButton, 0.30f, new GoTweenConfig().scale(Vector3.zero) //Scale terms
 						  											.setEaseType(GoEaseType.BackIn)
-						  											.onComplete((AbstractGoTween) => 
+						  											.onComplete((tween) => 
 			{
 				StartCoroutine(Norvitia.Globals.adminBehavior.DelayedCoroutine(() => {	transBackButton.gameObject.SetActive(false); }, AdminBehavior.DelayedActionType.OneFrame));
 			}));
@@ -325,7 +325,7 @@ public class MenuAdminBehavior : NorvitiaMonoBehaviour
 		Color c = spriteDarkBackground.color;
 		
 		Go.to(spriteDarkBackground, 0.5f, new GoTweenConfig().colorProp("color", new Color(c.r, c.g, c.b, 0))
-															.onComplete((AbstractGoTween) =>
+															.onComplete((tween) =>
 		{
 			StartCoroutine(Norvitia.Globals.adminBehavior.DelayedCoroutine(() => {	spriteDarkBackground.gameObject.SetActive(false); }, AdminBehavior.DelayedActionType.OneFrame));
 		}));

@@ -53,7 +53,7 @@ public class NorvitiaSaveManager
 		
 		if(Norvitia.Globals.goalBehavior != null)
 		{
-			Norvitia.Globals.goalBehavior.Load("s.goals.",checkIcloud);
+			Norvitia.Globals.goalBehavior.Load(Savegame.GoalSaveStringPrefix,checkIcloud);
 		}
 	}
 	#endregion

@@ -4,7 +4,7 @@ using Norvitia;
 
 public class NorvitiaiCloudEvents : MonoBehaviour {
 	private void keyValueStoreDidChangeEvent (List<object> keys ) {
-		if (Application.loadedLevelName == "Scene Main" && Globals.adminBehavior != null) {
+		if (Application.loadedLevelName == Globals.SCENE_MAIN && Globals.adminBehavior != null) {
 			if (Globals.savegame != null && Globals.savegame.firstCloudSync) {
 				Globals.savegame.firstCloudSync = false;
 			} else if (Globals.popupMessageBehavior != null) {

@@ -344,7 +344,7 @@ namespace Norvitia
 			androidDailyNotificationId 		= NorvitiaSave.GetInt("s.androidDailyNotificationId", -1);
 
 			registrationKey			= NorvitiaSave.GetString("s.registrationKey", String.Empty, checkIcloud, true);
-			shownUpdateMessage		= NorvitiaSave.GetString("s.shownUpdateMessage", "b");
+			shownUpdateMessage		= NorvitiaSave.GetString("s.shownUpdateMessage", Globals.UPDATE_VERSION);
 			promoCode 				= NorvitiaSave.GetString("s.promoCode", String.Empty);
 			currentClassicGame 		= NorvitiaSave.GetString("s.currentClassicGame", "0");
 			current6x6Game 			= NorvitiaSave.GetString("s.current6x6Game", "0");
