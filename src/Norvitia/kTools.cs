@@ -104,7 +104,7 @@ namespace Norvitia
 
 			int hrs = theSeconds / 3600;
 			theSeconds %= 3600;
-			int min = (int)(theSeconds / 60);
+			int min = theSeconds / 60;
 			theSeconds %= 60;
 			int sec = theSeconds % 60;
 
