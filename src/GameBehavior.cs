@@ -1427,7 +1427,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
             } while (x < currentPuzzle.width && y < currentPuzzle.height);
 
 
-            iStartCorrect += (puzzleNo + " ").ToString().Length + 2;
+            iStartCorrect += (puzzleNo + " ").Length + 2;
             x = y = 0;
             do
             {
@@ -1501,9 +1501,9 @@ public class GameBehavior : NorvitiaMonoBehaviour
 
     public void ClearComplete9x9Board()
     {
-        for (int y = 0; y < 9; y++)
+        for (int y = 0; y < MaxNumRows; y++)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < MaxNumColumns; x++)
             {
                 CellNumberSetNumber(x, y);
                 CellNumberCommit(x, y);
@@ -1732,15 +1732,15 @@ public class GameBehavior : NorvitiaMonoBehaviour
         int startPosX = 0, startPosY = 0;
         GetRegionStartPos(region, out startPosX, out startPosY);
 
-        for (int y = startPosX; y < startPosX + currentPuzzle.regionWidth; y++)
+        for (int x = startPosX; x < startPosX + currentPuzzle.regionWidth; x++)
         {
-            for (int x = startPosY; x < startPosY + currentPuzzle.regionHeight; x++)
+            for (int y = startPosY; y < startPosY + currentPuzzle.regionHeight; y++)
             {
-                if (currentPuzzle.current[y, x] == number)
+                if (currentPuzzle.current[x, y] == number)
                 {
                     if (ignoreX != -1 && ignoreY != -1)
                     {
-                        if (y == ignoreX && x == ignoreY)
+                        if (x == ignoreX && y == ignoreY)
                         {
                             continue;
                         }
@@ -2408,32 +2408,32 @@ public class GameBehavior : NorvitiaMonoBehaviour
     private void CheckRegionComplete(int x, int y)
     {
         bool[] numbers = new bool[currentPuzzle.numberCount];
-        bool numberUsedTwice = true;
-        for (int xxx = 0; xxx < puzzleSetup.width; xxx++)
+        bool isComplete = true;
+        for (int rowX = 0; rowX < puzzleSetup.width; rowX++)
         {
-            if (currentPuzzle.current[xxx, y] == 0)
+            if (currentPuzzle.current[rowX, y] == 0)
             {
-                numberUsedTwice = false;
+                isComplete = false;
                 break;
             }
             for (int i = 0; i < currentPuzzle.numberCount + 1; i++)
             {
-                if (currentPuzzle.current[xxx, y] == i + 1)
+                if (currentPuzzle.current[rowX, y] == i + 1)
                 {
                     if (numbers[i])
                     {
-                        numberUsedTwice = false;
+                        isComplete = false;
                         break;
                     }
                     numbers[i] = true;
                 }
             }
-            if (!numberUsedTwice)
+            if (!isComplete)
             {
                 break;
             }
         }
-        if (numberUsedTwice)
+        if (isComplete)
         {
             if (puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Sudoku6x6)
             {
@@ -2445,36 +2445,36 @@ public class GameBehavior : NorvitiaMonoBehaviour
             }
         }
 
-        numberUsedTwice = true;
+        isComplete = true;
         for (int i = 0; i < currentPuzzle.numberCount; i++)
         {
             numbers[i] = false;
         }
-        for (int yyy = 0; yyy < puzzleSetup.height; yyy++)
+        for (int columnY = 0; columnY < puzzleSetup.height; columnY++)
         {
-            if (currentPuzzle.current[x, yyy] == 0)
+            if (currentPuzzle.current[x, columnY] == 0)
             {
-                numberUsedTwice = false;
+                isComplete = false;
                 break;
             }
             for (int i = 0; i < currentPuzzle.numberCount + 1; i++)
             {
-                if (currentPuzzle.current[x, yyy] == i + 1)
+                if (currentPuzzle.current[x, columnY] == i + 1)
                 {
                     if (numbers[i])
                     {
-                        numberUsedTwice = false;
+                        isComplete = false;
                         break;
                     }
                     numbers[i] = true;
                 }
             }
-            if (!numberUsedTwice)
+            if (!isComplete)
             {
                 break;
             }
         }
-        if (numberUsedTwice)
+        if (isComplete)
         {
             if (puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Sudoku6x6)
             {
@@ -2486,7 +2486,7 @@ public class GameBehavior : NorvitiaMonoBehaviour
             }
         }
 
-        numberUsedTwice = true;
+        isComplete = true;
         for (int i = 0; i < currentPuzzle.numberCount; i++)
         {
             numbers[i] = false;
@@ -2494,34 +2494,34 @@ public class GameBehavior : NorvitiaMonoBehaviour
         int chunkStartX = 0;
         int chunkStartY = 0;
         GetRegionStartPos(GetRegion(x, y) - 1, out chunkStartX, out chunkStartY);
-        for (int xx = chunkStartX; xx < chunkStartX + currentPuzzle.regionWidth; xx++)
+        for (int regionX = chunkStartX; regionX < chunkStartX + currentPuzzle.regionWidth; regionX++)
         {
-            for (int yy = chunkStartY; yy < chunkStartY + currentPuzzle.regionHeight; yy++)
+            for (int regionY = chunkStartY; regionY < chunkStartY + currentPuzzle.regionHeight; regionY++)
             {
-                if (currentPuzzle.current[xx, yy] == 0)
+                if (currentPuzzle.current[regionX, regionY] == 0)
                 {
-                    numberUsedTwice = false;
+                    isComplete = false;
                     break;
                 }
                 for (int i = 0; i < currentPuzzle.numberCount + 1; i++)
                 {
-                    if (currentPuzzle.current[xx, yy] == i + 1)
+                    if (currentPuzzle.current[regionX, regionY] == i + 1)
                     {
                         if (numbers[i])
                         {
-                            numberUsedTwice = false;
+                            isComplete = false;
                             break;
                         }
                         numbers[i] = true;
                     }
                 }
             }
-            if (!numberUsedTwice)
+            if (!isComplete)
             {
                 break;
             }
         }
-        if (numberUsedTwice)
+        if (isComplete)
         {
             if (puzzleSetup.sudokuType == PuzzleSetup.SudokuType.Sudoku6x6)
             {
