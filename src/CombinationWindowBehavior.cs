@@ -58,10 +58,10 @@ public class CombinationWindowBehavior : NorvitiaMonoBehaviour
         trans.localPosition = modifyPosition;
     }
 
-    public bool IsOutsideScreen(Vector3 modifyPosition)
+    public bool IsOutsideScreen(Vector3 moveAmount)
     {
         Vector3 newPos;
-        newPos = spriteBackground.transform.localPosition + modifyPosition;
+        newPos = spriteBackground.transform.localPosition + moveAmount;
 
         if (newPos.x < (-Globals.norvitiaPlatform.ScreenExtendsWidth / 2.0f))
         {

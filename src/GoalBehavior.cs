@@ -109,7 +109,7 @@ public class GoalBehavior : NorvitiaMonoBehaviour
 	{
 		for(int i=0;i<goals.Count;i++)
 		{
-			goals[i].description = Norvitia.Globals.textManager.GetText("GOAL " + goals[i].textID.Replace(((int)goals[i].goalValue).ToString(),"#").ToUpper(),string.Empty);
+			goals[i].description = Norvitia.Globals.textManager.GetText("GOAL " + goals[i].textID.Replace(goals[i].goalValue.ToString(),"#").ToUpper(),string.Empty);
 		}
 	}
 	
@@ -338,7 +338,7 @@ public class GoalBehavior : NorvitiaMonoBehaviour
 		g._internalID = ID;
 		g.textID = textID;
 		g.gameservicesID = gameservicesID;
-		g.description = Norvitia.Globals.textManager.GetText("GOAL " + textID.Replace(((int)theGoalValue).ToString(),"#").ToUpper(),string.Empty);
+		g.description = Norvitia.Globals.textManager.GetText("GOAL " + textID.Replace(theGoalValue.ToString(),"#").ToUpper(),string.Empty);
 		g.goalValue = theGoalValue;
 		g.starReward = starReward;
 		g.showProgress = showProgress;

@@ -1,15 +1,15 @@
 public class KillerPuzzle {
 
 	public System.Collections.Generic.List<Cage> cages;
-	private Cage[,] cageIndex = new Cage[9, 9];
+	private Cage[,] cageIndex = new Cage[GameBehavior.MaxNumColumns, GameBehavior.MaxNumRows];
 
 	public KillerPuzzle() {
 	}
 
 	public void UpdateCageIndices() {
 		// for each cell fill in the pointer to the corresponding cage
-		for (int x = 0; x < 9; x++) {
-			for (int y = 0; y < 9; y++) {
+		for (int x = 0; x < GameBehavior.MaxNumColumns; x++) {
+			for (int y = 0; y < GameBehavior.MaxNumRows; y++) {
 				cageIndex[x,y] = null;
 				for (int i = 0; i < cages.Count; i++) {
 					for (int j = 0; j < cages[i].cells.Count; j++) {
@@ -52,35 +52,33 @@ public class KillerPuzzle {
 			
 			// the combinations of same length arrays that sum to cage sum
 			int len = cages[i].cells.Count;
-			int[] few = new int[len];
-			for (int j = 0; j < few.Length; j++) {
+			int[] combination = new int[len];
+			for (int j = 0; j < combination.Length; j++) {
 				// initialize ascending
-				few[j] = j + 1;
+				combination[j] = j + 1;
 			}
 			// step the last value back so the first increment yields the start
-			few[few.Length - 1] -= 1;
+			combination[combination.Length - 1] -= 1;
 			
-			for (int t = few.Length - 1; t >= 0; t--) {
-				few[t]++;
-				if (few[t] > 9 - (few.Length - 1 - t))
+			for (int t = combination.Length - 1; t >= 0; t--) {
+				combination[t]++;
+				if (combination[t] > 9 - (combination.Length - 1 - t))
 					continue; // continue the bottom up loop
 				
-				for (; t < few.Length - 1; ) {
+				for (; t < combination.Length - 1; ) {
 					t += 1;
-					few[t] = few[t - 1] + 1;
+					combination[t] = combination[t - 1] + 1;
 				}
 				t += 1;
 				
 				// check sum
 				int sum = 0;
-				for (int s = 0; s < few.Length; s++) {
-					sum += few[s];
+				for (int s = 0; s < combination.Length; s++) {
+					sum += combination[s];
 				}
 				if (sum == cages[i].sum) { 
-					cages[i].combinations.Add(few); // first this array itself is referenced into the list; 
-					int[] copy = (int[])few.Clone();
-					few = (int[])copy.Clone(); // continue on a fresh array so the stored one stays unchanged
-					copy = null;
+					cages[i].combinations.Add(combination); // first this array itself is referenced into the list; 
+					combination = (int[])combination.Clone(); // continue on a fresh array so the stored one stays unchanged
 				}
 			}
 		}

@@ -19,21 +19,21 @@ public class LoadAdminBehavior : MonoBehaviour
 			{
 				Norvitia.Globals.loadAdminBehavior = this;
 				this.SetKeepScreenOn();
-				string text = Norvitia.Globals.TK2DSYSTEM_1X;
+				string tk2dPlatform = Norvitia.Globals.TK2DSYSTEM_1X;
 				try
 				{
 					// Chooses "2x" only for wide screens whose GPU allows 4096 textures; any
 					// exception leaves "1x".
 					if (this.CameraGame.pixelWidth >= 1080f && SystemInfo.maxTextureSize >= 4096)
 					{
-						text = Norvitia.Globals.TK2DSYSTEM_2X;
+						tk2dPlatform = Norvitia.Globals.TK2DSYSTEM_2X;
 					}
 				}
 				catch (Exception)
 				{
 				}
 				// Must be set before the main scene loads its sprites.
-				tk2dSystem.CurrentPlatform = text;
+				tk2dSystem.CurrentPlatform = tk2dPlatform;
 				this.MainInit();
 				if (Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.Web || Norvitia.NorvitiaPlatform.platformType == Norvitia.NorvitiaPlatform.PlatformType.ChromeWebStore)
 				{

@@ -228,7 +228,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 
 		// Deactivating, parking and clearing wait until the 0.2 s shrink finishes, so isActive
 		// stays true during the closing animation.
-		hideTween = Go.to(transContents, 0.2f, new GoTweenConfig().scale(0.0f).onComplete(A=>
+		hideTween = Go.to(transContents, 0.2f, new GoTweenConfig().scale(0.0f).onComplete(tween=>
     	{
 			transMessageBox.gameObject.SetActive(false);
 			transMessageBox.SetX(5000f);

@@ -30,32 +30,32 @@ public class PackItemBehavior : NorvitiaMonoBehaviour
 		else
 			Norvitia.Globals.gameBehavior.puzzleSetup.levelSet = 0;
 		
-		BitStore hard = Norvitia.Globals.gameBehavior.GetCurrentBitStore(0);
-		BitStore easy = Norvitia.Globals.gameBehavior.GetCurrentBitStore(1);
+		BitStore firstStarBits = Norvitia.Globals.gameBehavior.GetCurrentBitStore(0);
+		BitStore secondStarBits = Norvitia.Globals.gameBehavior.GetCurrentBitStore(1);
 
 		// Each pack owns 100 consecutive bits. Pack 3 starts at 201, so the loop reads bits 200 to
 		// 299 in both stores.
 		int packsStart = ((packNumber - 1) * 100) + 1;
 		
-		int notCompleted = 0;
+		int starsEarned = 0;
 		
 		for (int i = 0; i < 100; i++)
 		{
-			if (hard.GetBit(i + packsStart-1))
-				notCompleted++;
-			if (easy.GetBit(i + packsStart-1))
-				notCompleted++;
+			if (firstStarBits.GetBit(i + packsStart-1))
+				starsEarned++;
+			if (secondStarBits.GetBit(i + packsStart-1))
+				starsEarned++;
 		}
 
 		// The total is out of 200 puzzles across both stores; for example, 57 set bits give 28.5,
 		// which is cut to 28.
-		float currentPercent = ((float)notCompleted / 200f) * 100f;
+		float currentPercent = ((float)starsEarned / 200f) * 100f;
 
 		// 198 and 199 would truncate to 99 anyway. A single set bit would truncate to 0 and is
 		// raised to 1, so a started pack never shows 0% and only 200 shows 100%.
-		if (notCompleted == 199 || notCompleted == 198)
+		if (starsEarned == 199 || starsEarned == 198)
 			currentPercent = 99f;
-		else if (notCompleted == 1)
+		else if (starsEarned == 1)
 			currentPercent = 1f;
 		else 
 			currentPercent = (int)currentPercent;

@@ -85,9 +85,9 @@ public class ScrollHelperBehavior : NorvitiaMonoBehaviour
 			Matrix4x4 localMatrix = rootWorldToLocal * t.localToWorldMatrix;
 			for (int index = 0; index < 8; ++index)
 			{
-				Vector3 multiplyPoint = localMatrix.MultiplyPoint(meshBounds.center + Vector3.Scale(meshBounds.extents, boxExtents[index]));
-				minMax[0] = Vector3.Min(minMax[0], multiplyPoint);
-				minMax[1] = Vector3.Max(minMax[1], multiplyPoint);
+				Vector3 corner = localMatrix.MultiplyPoint(meshBounds.center + Vector3.Scale(meshBounds.extents, boxExtents[index]));
+				minMax[0] = Vector3.Min(minMax[0], corner);
+				minMax[1] = Vector3.Max(minMax[1], corner);
 			}
 		}
 		for (int index = 0; index < t.childCount; ++index)
@@ -129,8 +129,7 @@ public class ScrollHelperBehavior : NorvitiaMonoBehaviour
 		// Without a scrollbar the masks are already set, but the scrollbar and the wheel step stay
 		// unchanged.
 		if (scrollArea.scrollBar == null) { Norvitia.Globals.Log("WARNING: Add scrollbar reference to the ScrollableArea"); return; } 
-		tk2dUIScrollbar currentScrollbar = scrollArea.scrollBar;
-		currentScrollbar.scrollBarLength = visibleLength;	
+		scrollArea.scrollBar.scrollBarLength = visibleLength;	
 		spriteScrollBarBackground.dimensions = new Vector2(spriteScrollBarBackground.dimensions.x, visibleLength);
 		UpdateMouseWheelScroll();
 	}

@@ -68,11 +68,11 @@ public class SelectLevelItem : NorvitiaMonoBehaviour
 
 	private void OnClick(tk2dUIItem theUIItem)
 	{
-		UnityEngine.Vector3 vector = Norvitia.Globals.GetMousePosition(0f) - this.downPosition;
+		UnityEngine.Vector3 pointerMove = Norvitia.Globals.GetMousePosition(0f) - this.downPosition;
 		// Scales the 10-unit threshold to the screen: pixelHeight 1536 with extents height 768
 		// gives 2, so movement must stay under 20 on each axis.
-		float num = (float)Norvitia.Globals.adminBehavior.tkCamera.camera.pixelHeight / Norvitia.Globals.adminBehavior.tkCamera.ScreenExtents.height;
-		if (UnityEngine.Mathf.Abs(vector.x) < 10f * num && UnityEngine.Mathf.Abs(vector.y) < 10f * num)
+		float screenScale = (float)Norvitia.Globals.adminBehavior.tkCamera.camera.pixelHeight / Norvitia.Globals.adminBehavior.tkCamera.ScreenExtents.height;
+		if (UnityEngine.Mathf.Abs(pointerMove.x) < MOVE_LENGTH * screenScale && UnityEngine.Mathf.Abs(pointerMove.y) < MOVE_LENGTH * screenScale)
 		{
 			// A tile name that does not parse gives -1, and nothing starts.
 			Norvitia.Globals.gameBehavior.puzzleSetup.levelNo = Norvitia.kTools.TryParseInt(theUIItem.name, -1);
@@ -81,8 +81,7 @@ public class SelectLevelItem : NorvitiaMonoBehaviour
 				// Global level index is (packNo - 1) * 100 + levelNo, e.g. pack 3, level 7 gives
 				// 207.
 				Norvitia.Globals.gameBehavior.CurrentPlayedLevel = (Norvitia.Globals.gameBehavior.puzzleSetup.packNo - 1) * 100;
-				GameBehavior gameBehavior = Norvitia.Globals.gameBehavior;
-				gameBehavior.CurrentPlayedLevel += Norvitia.Globals.gameBehavior.puzzleSetup.levelNo;
+				Norvitia.Globals.gameBehavior.CurrentPlayedLevel += Norvitia.Globals.gameBehavior.puzzleSetup.levelNo;
 				Norvitia.Globals.menuAdminBehavior.StartTransition(MenuAdminBehavior.MenuType.SelectLevel, MenuAdminBehavior.MenuType.Gameplay, 0f, false);
 			}
 		}
